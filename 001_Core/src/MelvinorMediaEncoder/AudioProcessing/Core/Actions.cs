@@ -1,0 +1,14 @@
+using Melvinor.AudioProcessing.Codecs.CodecActions;
+
+namespace Melvinor.AudioProcessing.Core
+{
+    /// <summary>
+    /// Base for all actions
+    /// </summary>
+    public abstract class Actions
+    {
+        protected Actions()
+        {
+        }
+    }
+}
