@@ -1,5 +1,5 @@
 using System.IO;
-using Melvinor.Data.Format.Versit;
+using static Melvinor.Data.Format.Versit;
 
 namespace Melvinor.Contacts
 {

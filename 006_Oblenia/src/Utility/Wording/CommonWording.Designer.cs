@@ -4539,5 +4539,17 @@ namespace Oblenia.Wording {
                 return ResourceManager.GetString("UI_TEXT_UPLOAD", resourceCulture);
             }
         }
+        
+        public static string FUM_RENAMINGINHSE_RENAME_BACK_FIRST {
+            get {
+                return ResourceManager.GetString("FUM_RENAMINGINHSE_RENAME_BACK_FIRST", resourceCulture);
+            }
+        }
+        
+        public static string HSUPD_UNKNOWN_ERROR_2 {
+            get {
+                return ResourceManager.GetString("HSUPD_UNKNOWN_ERROR_2", resourceCulture);
+            }
+        }
     }
 }

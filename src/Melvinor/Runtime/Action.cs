@@ -1,0 +1,7 @@
+namespace Melvinor.Runtime
+{
+    /// <summary>
+    /// A callback without arguments.
+    /// </summary>
+    public delegate void Action();
+}

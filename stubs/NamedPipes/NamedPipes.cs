@@ -1,0 +1,111 @@
+// Stand-in for the named-pipe libraries FuzzTec.NamedPipes20 and AppModule.NamedPipes (Windows kernel32 pipes):
+// the members the program calls, over System.IO.Pipes as Mono offers it (a Unix socket CoreFxPipe_<name> in the
+// temp folder). A message is a 4-byte length and UTF-8 text.
+using System;
+using System.IO;
+using System.IO.Pipes;
+using System.Text;
+
+namespace AppModule.NamedPipes
+{
+    public class NamedPipeIOException : IOException
+    {
+        public NamedPipeIOException(string message, int errorCode) : base(message)
+        {
+            ErrorCode = errorCode;
+        }
+
+        public int ErrorCode { get; private set; }
+    }
+}
+
+namespace FuzzTec.NamedPipes20
+{
+    using AppModule.NamedPipes;
+
+    public class NamedPipeConnection : IDisposable
+    {
+        private readonly PipeStream _stream;
+
+        internal NamedPipeConnection(PipeStream stream)
+        {
+            _stream = stream;
+        }
+
+        public void WriteString(string text)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text);
+            var buffer = new byte[bytes.Length + 4];
+            BitConverter.GetBytes(bytes.Length).CopyTo(buffer, 0);
+            bytes.CopyTo(buffer, 4);
+            _stream.Write(buffer, 0, buffer.Length);
+            _stream.Flush();
+        }
+
+        public string ReadString()
+        {
+            var len = BitConverter.ToInt32(ReadExactly(4), 0);
+            return Encoding.UTF8.GetString(ReadExactly(len));
+        }
+
+        private byte[] ReadExactly(int count)
+        {
+            var buffer = new byte[count];
+            for (int done = 0; done < count; ) {
+                int n = _stream.Read(buffer, done, count - done);
+                if (n <= 0)
+                    throw new NamedPipeIOException("The pipe was closed.", 109);
+                done += n;
+            }
+            return buffer;
+        }
+
+        public void Dispose()
+        {
+            _stream.Dispose();
+        }
+    }
+
+    public class NamedPipeClient : NamedPipeConnection
+    {
+        private NamedPipeClient(PipeStream stream) : base(stream) { }
+
+        public static NamedPipeClient Connect(string name)
+        {
+            var stream = new NamedPipeClientStream(".", name, PipeDirection.InOut);
+            try {
+                stream.Connect(5000);
+            } catch (Exception ex) {
+                stream.Dispose();
+                throw new NamedPipeIOException(ex.Message, 2);
+            }
+            return new NamedPipeClient(stream);
+        }
+
+        public static bool NamedPipeExists(string name)
+        {
+            return File.Exists(Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + name));
+        }
+    }
+
+    public class NamedPipeServer : IDisposable
+    {
+        private readonly NamedPipeServerStream _stream;
+
+        public NamedPipeServer(string name)
+        {
+            _stream = new NamedPipeServerStream(name, PipeDirection.InOut, 1);
+        }
+
+        public NamedPipeConnection Accept()
+        {
+            _stream.WaitForConnection();
+            return new NamedPipeConnection(_stream);
+        }
+
+        public void Dispose()
+        {
+            _stream.Dispose();
+        }
+    }
+}
