@@ -35,6 +35,12 @@ namespace Melvinor.Diagnostics
             Write("ERROR", format, args);
         }
 
+        public void Sleep(int ms, string reason)
+        {
+            WriteInfo("sleep {0} ms: {1}", ms, reason);
+            System.Threading.Thread.Sleep(ms);
+        }
+
         private void Write(string level, string format, object[] args)
         {
             string text = (args == null || args.Length == 0) ? format : String.Format(format, args);
