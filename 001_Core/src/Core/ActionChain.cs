@@ -29,7 +29,7 @@ namespace Melvinor.AudioProcessing.Core
             return ret;
         }
     }
-    public class ActionChain : List<IAction>
+    public partial class ActionChain : List<IAction>
     {
 
     }

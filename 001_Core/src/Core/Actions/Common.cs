@@ -48,7 +48,7 @@ namespace Melvinor.AudioProcessing.Codecs
 
             public class ExternalCodec
             {
-                public static String EXECUTABLE_PATH_G722_CONVERTER = "g722demo.exe";
+                public static String EXECUTABLE_PATH_G722_CONVERTER = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "g722demo.exe");
 
                 public abstract class Commands
                 {

@@ -1,9 +1,9 @@
-using Melvinor.AudioProcessing.Codecs.CodecActions;
+using static Melvinor.AudioProcessing.Codecs.CodecActions;
 using Melvinor.AudioProcessing.Core;
 using Melvinor.AudioProcessing.DSP;
-using Melvinor.AudioProcessing.FileFormats.FileFormatActions;
-using Melvinor.AudioProcessing.FileFormats.FileFormatActions.DirectShow;
-using Melvinor.AudioProcessing.IO.IOActions;
+using static Melvinor.AudioProcessing.FileFormats.FileFormatActions;
+using static Melvinor.AudioProcessing.FileFormats.FileFormatActions.DirectShow;
+using static Melvinor.AudioProcessing.IO.IOActions;
 
 namespace Melvinor.AudioProcessing
 {

@@ -861,7 +861,7 @@ namespace Melvinor.AudioProcessing.FileFormats
 				/// Constant representing the name of the exe to use (to convert the midi file).
 				/// Can be modified to point to another file.
 				/// </summary>
-				public static string EXECUTABLE_PATH_MIDI_CONVERTER = "midi_converter.exe";
+				public static string EXECUTABLE_PATH_MIDI_CONVERTER = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "midi_converter.exe");
 
 				private const Int32 MAX_FILE_NUM_BOXES							= ((Int32)(0x02));
 				private const Int32 SIZE_FILE_BOX								= ((Int32)(0x8000));   // 32768

@@ -1,4 +1,4 @@
-using Melvinor.AudioProcessing.Codecs.CodecActions;
+using static Melvinor.AudioProcessing.Codecs.CodecActions;
 
 namespace Melvinor.AudioProcessing.Core
 {

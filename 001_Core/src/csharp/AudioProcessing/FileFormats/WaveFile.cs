@@ -1,5 +1,5 @@
 using System;
-using Melvinor.Interop.WinAPI;
+using static Interop.WinAPI;
 using System.IO;
 using System.IO.Utils;
 

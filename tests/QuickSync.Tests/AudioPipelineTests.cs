@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using Melvinor.AudioProcessing;
+using Melvinor.AudioProcessing.Core;
+using Melvinor.AudioProcessing.FileFormats;
+using Xunit;
+using static Melvinor.AudioProcessing.FileFormats.FileFormatActions;
+using static Melvinor.AudioProcessing.IO.IOActions;
+
+namespace QuickSync.Tests
+{
+    public class AudioPipelineTests
+    {
+        /// <summary>a WAV file of a 440 Hz tone, made by the pipeline's own WAV writer</summary>
+        internal static string MakeToneWav(double seconds, int rate, int channels)
+        {
+            int frames = (int)(seconds * rate);
+            var pcm = new byte[frames * channels * 2];
+            for (int i = 0; i < frames; i++)
+            {
+                short v = (short)(12000 * Math.Sin(2 * Math.PI * 440 * i / rate));
+                for (int c = 0; c < channels; c++)
+                {
+                    pcm[(i * channels + c) * 2] = (byte)v;
+                    pcm[(i * channels + c) * 2 + 1] = (byte)(v >> 8);
+                }
+            }
+            var dest = new MemoryDest();
+            ActionProcessor.Run(new ActionChain { new MemorySource(pcm), new WAV.Wrap(new WaveFormDesc(rate, 16, channels)), dest });
+            string fn = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
+            File.WriteAllBytes(fn, dest.Data);
+            return fn;
+        }
+
+        [Fact]
+        public void WaveBecomesG722AndDecodesBackTo16kHzMono()
+        {
+            string wav = MakeToneWav(1.5, 44100, 2);
+            try
+            {
+                byte[] g722 = ConvertionTemplates.Get722FromAudioFile(wav);
+                Assert.Equal(12000, g722.Length); // 1.5 s at 8000 bytes/s
+
+                using (var back = new WaveFile(new MemoryStream(ConvertionTemplates.GetWavFrom722(g722))))
+                {
+                    Assert.Equal(16000, back.Format.nSamplesPerSec);
+                    Assert.Equal(1, back.Format.nChannels);
+                    Assert.Equal(16, back.Format.wBitsPerSample);
+                    Assert.Equal(24000 * 2, back.PCM.Length);
+                    double sum = 0;
+                    for (int i = 8000; i < 16000; i++)
+                    {
+                        double s = (short)(back.PCM[2 * i] | (back.PCM[2 * i + 1] << 8));
+                        sum += s * s;
+                    }
+                    Assert.True(Math.Sqrt(sum / 8000) > 5000, "the tone is lost");
+                }
+            }
+            finally
+            {
+                File.Delete(wav);
+            }
+        }
+    }
+}
