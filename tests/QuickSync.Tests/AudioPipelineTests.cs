@@ -61,5 +61,31 @@ namespace QuickSync.Tests
                 File.Delete(wav);
             }
         }
+
+        [Fact]
+        public void Grt1ContainerGivesBackItsRingtoneAndADamagedOneIsRefused()
+        {
+            var ringtone = new byte[3000];
+            new Random(7).NextBytes(ringtone);
+            string fn = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".grt");
+            try
+            {
+                byte[] grt1 = ConvertionTemplates.Wrap722WithGRT1(ringtone, "Ring1.722");
+                File.WriteAllBytes(fn, grt1);
+                Assert.True(ConvertionTemplates.IsGRT1(fn));
+                Assert.False(ConvertionTemplates.IsGRT2(fn));
+                Assert.Equal(ringtone, ConvertionTemplates.Unwrap722fromGRT1(fn));
+
+                grt1[grt1.Length - 100] ^= 0x55;
+                File.WriteAllBytes(fn, grt1);
+                Assert.False(ConvertionTemplates.IsGRT1(fn));
+                var ex = Assert.Throws<FileFormatException>(() => ConvertionTemplates.Unwrap722fromGRT1(fn));
+                Assert.Equal("Data corrupted!", ex.Message);
+            }
+            finally
+            {
+                File.Delete(fn);
+            }
+        }
     }
 }
