@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Melvinor.UI;
-using Melvinor.Media;
 using Melvinor.Diagnostics;
 using Melvinor.Middleware.PictureEditor;
 using Oblenia.Wording;

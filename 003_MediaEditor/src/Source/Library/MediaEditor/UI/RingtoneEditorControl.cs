@@ -9,8 +9,6 @@ using Interop.Quartz;
 using Melvinor.Diagnostics;
 using Melvinor.Middleware.RingtoneEditor;
 using Melvinor.UI;
-using Melvinor.GDF.Util;
-using Melvinor.Framework;
 using Melvinor;
 
 namespace Oblenia.MediaEditor.UI {
