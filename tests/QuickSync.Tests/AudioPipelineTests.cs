@@ -87,5 +87,26 @@ namespace QuickSync.Tests
                 File.Delete(fn);
             }
         }
+
+        [Fact]
+        public void MidiFileIsCheckedAndPassedThroughThePhilipsConverter()
+        {
+            byte[] midi = { 0x4D, 0x54, 0x68, 0x64, 0, 0, 0, 6, 0, 0, 0, 1, 0, 0x60,
+                            0x4D, 0x54, 0x72, 0x6B, 0, 0, 0, 12, 0, 0x90, 60, 100, 0x60, 0x80, 60, 0, 0, 0xFF, 0x2F, 0 };
+            string fn = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mid");
+            try
+            {
+                File.WriteAllBytes(fn, midi);
+                Assert.True(ConvertionTemplates.IsMidi(fn));
+                Assert.Equal(midi, ConvertionTemplates.GetPhMidiFromFile(fn));
+
+                File.WriteAllText(fn, "MThd but no MIDI file at all");
+                Assert.False(ConvertionTemplates.IsMidi(fn));
+            }
+            finally
+            {
+                File.Delete(fn);
+            }
+        }
     }
 }
