@@ -2350,6 +2350,12 @@ namespace Oblenia.Wording {
             }
         }
         
+        public static string UI_F_SET_TAUDIO_MAXLENGTH {
+            get {
+                return ResourceManager.GetString("UI_F_SET_TAUDIO_MAXLENGTH", resourceCulture);
+            }
+        }
+        
         public static string UI_F_SET_TAUDIO_PROMPT {
             get {
                 return ResourceManager.GetString("UI_F_SET_TAUDIO_PROMPT", resourceCulture);

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using ZALRIRO.UI;
 using InternalDB.Interfaces;
 using System.Threading;
-using ZALRIRO.Contacts;
 using Melvinor.Exceptions;
 using Melvinor.Devices;
 using Melvinor.Diagnostics;

@@ -11,6 +11,7 @@ using ZALRIRO.UI.Properties;
 using Melvinor.UI;
 using Oblenia.Wording;
 using Oblenia.Middleware;
+using Settings = ZALRIRO.UI.Properties.Settings;
 
 
 
@@ -44,7 +45,7 @@ public partial class ViewSettApplication : UserControl, ISettingsPage
       _cbMinimizeToTray.Text = CommonWording.UI_F_SET_APP_MINIMIZETOTRAY;
       _cbCloseOnFinish.Text = CommonWording.UI_G_CLOSEONSUCCESS;
       _btnCreateReport.Text = CommonWording.UI_G_CREATEERRORREPORT;
-      _lblAppName.Text = Branding.UI_G_APPNAME;
+      _lblAppName.Text = Oblenia.Wording.Branding.UI_G_APPNAME;
 
       _lblVersionCaption.Text = CommonWording.UI_F_SET_TABT_VERSION;
       _lblAppVersion.Text = Assembly.GetEntryAssembly().GetName().Version.ToString();

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using InternalDB.Interfaces;
 using Melvinor.Threading;
-using InternalDB.Contact;
+using static InternalDB.Contact;
 using Microsoft.Win32;
 using Melvinor.UI;
 using System.Windows.Forms.VisualStyles;

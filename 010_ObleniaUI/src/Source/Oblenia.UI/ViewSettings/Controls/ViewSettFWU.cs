@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Melvinor.UI;
 using System.Drawing;
-using Oblenia.TspServer;
 
 namespace ZALRIRO.UI
 {

@@ -1,0 +1,106 @@
+using System;
+using System.Windows.Forms;
+using ZALRIRO.UI.Properties;
+
+namespace ZALRIRO.UI
+{
+    /// <summary>
+    /// Ties the settings pages' controls to the user settings (Properties.Settings), and keeps the stored settings
+    /// usable from one version of the program to the next.
+    /// </summary>
+    static partial class SettingsSupport
+    {
+        /// <summary>Brings a value typed by the user into the form a setting keeps.</summary>
+        public interface IValueCorrector<T>
+        {
+            T CheckAndCorrect(T value);
+        }
+
+        /// <summary>What is done with a picture that does not fit the handset's display (PictureResizeMode).</summary>
+        public enum PictureResizeModeEnum
+        {
+            ResizeEdit,
+            ResizeToFill,
+            ResizeToFit
+        }
+
+        /// <summary>Settings of the telephony window.</summary>
+        public static class Telephony
+        {
+            public static bool RunAtStartup
+            {
+                get { return Settings.Default.RunCtiAtAppStart; }
+                set { Settings.Default.RunCtiAtAppStart = value; }
+            }
+        }
+
+        #region binding
+
+        /// <summary>The box shows the bool setting and sets it when ticked or cleared.</summary>
+        public static void Bind(Settings.Enum key, CheckBox cb)
+        {
+            cb.Checked = (bool)Settings.Default[key.ToString()];
+            cb.CheckedChanged += delegate { Settings.Default[key.ToString()] = cb.Checked; };
+        }
+
+        /// <summary>The button is chosen while the string setting is value, and choosing it sets value.</summary>
+        public static void Bind(Settings.Enum key, RadioButton rb, string value)
+        {
+            rb.Checked = (string)Settings.Default[key.ToString()] == value;
+            rb.CheckedChanged += delegate
+            {
+                if (rb.Checked)
+                    Settings.Default[key.ToString()] = value;
+            };
+        }
+
+        /// <summary>The button is chosen while the bool setting is value, and choosing it sets value.</summary>
+        public static void Bind(Settings.Enum key, RadioButton rb, bool value)
+        {
+            rb.Checked = (bool)Settings.Default[key.ToString()] == value;
+            rb.CheckedChanged += delegate
+            {
+                if (rb.Checked)
+                    Settings.Default[key.ToString()] = value;
+            };
+        }
+
+        /// <summary>The field shows the string setting; what is typed is stored corrected, and shown so on leaving.</summary>
+        public static void Bind(Settings.Enum key, TextBox tb, IValueCorrector<string> corrector)
+        {
+            tb.Text = (string)Settings.Default[key.ToString()];
+            tb.TextChanged += delegate { Settings.Default[key.ToString()] = corrector.CheckAndCorrect(tb.Text); };
+            tb.Leave += delegate { tb.Text = (string)Settings.Default[key.ToString()]; };
+        }
+
+        /// <summary>The field shows the decimal setting and sets it when changed.</summary>
+        public static void Bind(Settings.Enum key, NumericUpDown nud)
+        {
+            nud.Value = Math.Max(nud.Minimum, Math.Min(nud.Maximum, (decimal)Settings.Default[key.ToString()]));
+            nud.ValueChanged += delegate { Settings.Default[key.ToString()] = nud.Value; };
+        }
+
+        #endregion
+
+        #region keeping the stored settings usable
+
+        /// <summary>On the first run of a new version, takes over the settings the previous version stored.</summary>
+        public static void AutoUpgrade()
+        {
+            if (!Settings.Default.FirstRun)
+                return;
+            Settings.Default.Upgrade();
+            Settings.Default.FirstRun = false;
+            Settings.Default.Save();
+        }
+
+        /// <summary>Puts a stored value that names no choice of its setting back to the default.</summary>
+        public static void Sanitize()
+        {
+            if (!Enum.IsDefined(typeof(PictureResizeModeEnum), Settings.Default.PictureResizeMode ?? ""))
+                Settings.Default.PictureResizeMode = PictureResizeModeEnum.ResizeEdit.ToString();
+        }
+
+        #endregion
+    }
+}
