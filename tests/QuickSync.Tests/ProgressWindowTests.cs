@@ -37,15 +37,22 @@ namespace QuickSync.Tests
             try
             {
                 string[] log = null;
+                string status = null;
                 FormProgress form = Run(true, p =>
                 {
                     p.OnMessage("reading", MessageType.Info, UserHelpContext.None);
+                    p.OnContactTransfer(3, 10, InternalDB.Contact.ContactOperationType.Read);
+                    p.OnContactTransfer(10, 10, InternalDB.Contact.ContactOperationType.Read);
                     p.OnMessage("done", MessageType.Success, UserHelpContext.None);
                     log = Log((Control)p);
+                    status = Ui.Find<StatusLink>((Control)p).Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>())
+                        .SelectMany(c => c.Controls.Cast<Control>()).OfType<Label>().First(l => !(l is LinkLabel)).Text;
                     p.OnFinish(FinishResult.Success, UserHelpContext.None);
                 });
 
-                Assert.Equal(new[] { "reading", "done" }, log);
+                string transfer = string.Format(Oblenia.Wording.CommonWording.UI_SYNC_CONTACTS, 10, 10);
+                Assert.Equal(new[] { "reading", transfer, "done" }, log);
+                Assert.Equal(transfer, status);
                 Assert.True(form.IsDisposed);
                 Assert.Equal(DialogResult.OK, form.DialogResult);
                 Assert.Equal(UserHelpContext.Unknown, form.CloseReasonUserHelpContext);

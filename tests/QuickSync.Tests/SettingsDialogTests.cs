@@ -21,6 +21,8 @@ namespace QuickSync.Tests
                     Assert.True(Ui.PumpUntil(() => Ui.Find<ViewSettApplication>(form) != null));
                     var page = Ui.Find<ViewSettApplication>(form);
                     Assert.True(page.Visible);
+                    form.Mark(typeof(ViewSettApplication));
+                    Assert.True(Ui.Find<ButtonSettingsPage>(form).Button.Font.Bold);
 
                     Ui.Find<CheckBox>(page, "_cbCloseOnFinish").Checked = value;
                     form.Close();

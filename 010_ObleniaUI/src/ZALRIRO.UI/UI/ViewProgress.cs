@@ -343,8 +343,8 @@ namespace ZALRIRO.UI
 		{
 			ThreadUtils.InvokeContextSync(delegate()
 				{
-					_statusDetails.Text = msg;
-					_statusDetails2.Text = msg;
+					_statusDetails.SetLabel(msg, ImageFromMessageType(type));
+					_statusDetails2.SetLabel(msg, ImageFromMessageType(type));
 					_logDetails.UpdateDetail(o, msg, type);
 				}
 				);

@@ -76,7 +76,7 @@ namespace ZALRIRO.UI
                 return;
             }
 
-            ctl.Font = new Font(ctl.Font, FontStyle.Bold);
+            ((ButtonSettingsPage)ctl).Button.Font = new Font(((ButtonSettingsPage)ctl).Button.Font, FontStyle.Bold);
         }
 
         public void SelectPage(Type tp)
