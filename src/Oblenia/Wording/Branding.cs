@@ -1,7 +1,7 @@
 namespace Oblenia.Wording
 {
     /// <summary>
-    /// The product's names, the same in every language.
+    /// Wording of the brand: the names that are the same in every language.
     /// </summary>
     public static class Branding
     {

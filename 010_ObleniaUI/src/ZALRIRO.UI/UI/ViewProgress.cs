@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using InternalDB.Interfaces;
 using Melvinor.Threading;
-using InternalDB.Contact;
+using static InternalDB.Contact;
 using Microsoft.Win32;
 using Melvinor.UI;
 using System.Windows.Forms.VisualStyles;
@@ -343,8 +343,8 @@ namespace ZALRIRO.UI
 		{
 			ThreadUtils.InvokeContextSync(delegate()
 				{
-					_statusDetails.Text = msg;
-					_statusDetails2.Text = msg;
+					_statusDetails.SetLabel(msg, ImageFromMessageType(type));
+					_statusDetails2.SetLabel(msg, ImageFromMessageType(type));
 					_logDetails.UpdateDetail(o, msg, type);
 				}
 				);
