@@ -1,9 +1,10 @@
 // Stands in for a DECT handset on its data link (USB/serial, Bluetooth or TCP): listens on 127.0.0.1 and answers the
 // AT commands and, after AT^SQWE=3, the OBEX requests that Melvinor.Devices sends, from state it keeps in a folder.
 //
-//   mono Handset.exe --port N --state DIR [--ring NUMBER[,NAME]]
+//   mono Handset.exe --port N --state DIR [--ring NUMBER[,NAME]] [--discovery PORT]
 //
-// --port 0 takes a free port; the first line printed is "LISTENING <port>". Every command it gets is printed
+// --port 0 takes a free port; the first line printed is "LISTENING <port>". --discovery answers the program's network
+// discovery datagrams on 127.0.0.1:PORT with "serial;product;port" (0 takes a free port, printed as "DISCOVERY <port>"). Every command it gets is printed
 // ("AT> ...", "OBEX> ..."). DIR holds settings.txt (serial, product, firmware, firmwareUrl, pin, ...; written with
 // defaults when missing), the media folders under files/ and the phonebook as vCards under pb/. Lines typed on standard
 // input: "ring NUMBER [NAME]" sends RING, +CLIP and +CNIP to the connected programs, "hangup" sends NO CARRIER,
@@ -31,6 +32,7 @@ namespace HandsetStandIn
             int port = 650;
             string dir = Path.Combine(Path.GetTempPath(), "handset");
             string ring = null;
+            int discovery = -1;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -38,6 +40,7 @@ namespace HandsetStandIn
                     case "--port": port = int.Parse(args[i + 1]); break;
                     case "--state": dir = args[i + 1]; break;
                     case "--ring": ring = args[i + 1]; break;
+                    case "--discovery": discovery = int.Parse(args[i + 1]); break;
                 }
             }
             State = new State(dir);
@@ -45,6 +48,13 @@ namespace HandsetStandIn
             listener.Start();
             Print("LISTENING " + ((IPEndPoint)listener.LocalEndpoint).Port);
             new Thread(() => Accept(listener)) { IsBackground = true }.Start();
+            if (discovery >= 0)
+            {
+                UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, discovery));
+                Print("DISCOVERY " + ((IPEndPoint)udp.Client.LocalEndPoint).Port);
+                int tcp = ((IPEndPoint)listener.LocalEndpoint).Port;
+                new Thread(() => Discovery(udp, tcp)) { IsBackground = true }.Start();
+            }
             if (ring != null)
             {
                 string[] nn = ring.Split(',');
@@ -89,6 +99,20 @@ namespace HandsetStandIn
                     lock (Sessions) Sessions.Remove(s);
                     c.Close();
                 }) { IsBackground = true }.Start();
+            }
+        }
+
+        private static void Discovery(UdpClient udp, int tcpPort)
+        {
+            while (true)
+            {
+                IPEndPoint from = null;
+                string q = Encoding.ASCII.GetString(udp.Receive(ref from));
+                Print("UDP> " + q);
+                if (q != "OBLENIA-DISCOVER")
+                    continue;
+                byte[] a = Encoding.UTF8.GetBytes(State["serial"] + ";" + State["product"] + ";" + tcpPort);
+                udp.Send(a, a.Length, from);
             }
         }
 

@@ -13,13 +13,18 @@ namespace QuickSync.Tests
         private readonly Process _p;
         private readonly List<string> _out = new List<string>();
 
-        public HandsetStandIn(params string[] settings)
+        public HandsetStandIn(params string[] settings) : this("", settings)
+        {
+        }
+
+        /// <summary>With more of its command line, e.g. "--discovery 0".</summary>
+        public HandsetStandIn(string args, string[] settings)
         {
             StateDir = Path.Combine(Path.GetTempPath(), "handset-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(StateDir);
             File.WriteAllLines(Path.Combine(StateDir, "settings.txt"), settings);
             string exe = Path.Combine(TestDir, "Handset.exe");
-            var psi = new ProcessStartInfo("mono", "\"" + exe + "\" --port 0 --state \"" + StateDir + "\"")
+            var psi = new ProcessStartInfo("mono", "\"" + exe + "\" --port 0 --state \"" + StateDir + "\" " + args)
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,

@@ -79,8 +79,7 @@ namespace Melvinor.Devices
         private bool _pendingEntersObex;
         private bool _skipLf;
         private readonly List<string> _collected = new List<string>();
-        private readonly Queue<string> _events = new Queue<string>();
-        private bool _dispatching;
+        private readonly SecondThread _dispatcher = new SecondThread();
         private Timer _pingTimer;
         private DeviceCommand _ping;
         private bool _disposed;
@@ -452,31 +451,11 @@ namespace Melvinor.Devices
         /// <summary>Passes call lines on in order on a worker, so that a handler may send commands.</summary>
         private void Dispatch(string[] lines)
         {
-            lock (_events)
+            foreach (string l in lines)
             {
-                foreach (string l in lines)
-                    _events.Enqueue(l);
-                if (_dispatching)
-                    return;
-                _dispatching = true;
+                string cl = l;
+                _dispatcher.InvokeAsync(delegate { ThreadUtils.Rise(this, NtCallLine, cl); });
             }
-            ThreadPool.QueueUserWorkItem(delegate
-            {
-                while (true)
-                {
-                    string l;
-                    lock (_events)
-                    {
-                        if (_events.Count == 0)
-                        {
-                            _dispatching = false;
-                            return;
-                        }
-                        l = _events.Dequeue();
-                    }
-                    ThreadUtils.NoThrow(delegate { ThreadUtils.Rise(this, NtCallLine, l); });
-                }
-            });
         }
 
         private void OnPing(object state)

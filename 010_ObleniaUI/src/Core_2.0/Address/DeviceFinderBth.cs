@@ -5,7 +5,6 @@ using System.Threading;
 using Melvinor.IO.Bluetooth;
 using Melvinor.IO;
 using Melvinor.Devices;
-using Microsoft.PInvoke;
 using Melvinor.Diagnostics;
 using Interop.WirelessCommunicationLibary;
 using System.Diagnostics;

@@ -73,7 +73,7 @@ namespace Oblenia.Middleware
                 d.ProductName = o2.ToString();
                 d.FriendlyName = d.ProductName;
                 d.FirmwareVersion = o3.ToString();
-                d.LastConnectionState = (0 == ci.State) ? ConnSt.Success : ConnSt.RequireAuth;
+                d.LastConnectionState = (0 == ci.State) ? ConnSt.Success : ConnSt.Emergency;
                 d.Url = Melvinor.Devices.LinkAddress.FromString(p).ToString();
                 return d;
             }
@@ -96,7 +96,7 @@ namespace Oblenia.Middleware
                         UpdateEssentialDeviceInfo(d, h);
                         var cifo = h.Caps.Connection.LiveValue;
                         var ci = cifo as Melvinor.Protocols.AT.Struct.ConnectionInterface;
-                        d.LastConnectionState = (0 == ci.State) ? ConnSt.Success : ConnSt.RequireAuth;
+                        d.LastConnectionState = (0 == ci.State) ? ConnSt.Success : ConnSt.Emergency;
                         d.FriendlyName = string.IsNullOrEmpty(d.DectName) ? d.ProductName : d.DectName;
                     }
                     RiseDeviceFound(this, d);
