@@ -6,7 +6,7 @@ namespace ZALRIRO.UI
     using System.Threading;
     using System.Windows.Forms;
     using Melvinor.Collections;
-    using Melvinor.Data.Products;
+    using static Melvinor.Data.Products;
     using Melvinor.Devices;
     using Melvinor.Diagnostics;
     using Melvinor.Exceptions;

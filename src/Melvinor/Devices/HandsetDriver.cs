@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using Melvinor.Diagnostics;
+using Melvinor.Exceptions;
 using Melvinor.IO.Bluetooth;
 using Melvinor.Protocols.AT;
 using Melvinor.Protocols.Obex;
@@ -194,6 +195,8 @@ namespace Melvinor.Devices
             }
             if (!r.IsOK)
                 log.WriteInfo("{0}: {1}", command, r.Code);
+            if (r.Code == "BUSY")
+                throw new NetworkDeviceBusyException(command);
             return r;
         }
 

@@ -5,12 +5,11 @@ using Melvinor.Diagnostics;
 
 namespace ZALRIRO.UI
 {
-    using Oblenia.Resources;
     using Melvinor.IO;
     using Melvinor.Devices;
     using Melvinor.Threading;
-    using Melvinor.Data.Products;
-    using Melvinor.Data.Products.Database;
+    using static Melvinor.Data.Products;
+    using static Melvinor.Data.Products.Database;
 
     using ZALRIRO.Structs;
     using ZALRIRO.UI.Properties;

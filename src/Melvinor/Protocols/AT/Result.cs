@@ -21,7 +21,7 @@ namespace Melvinor.Protocols.AT
             get { return _lines; }
         }
 
-        /// <summary>OK, ERROR or +CME ERROR: ...</summary>
+        /// <summary>OK, ERROR, +CME ERROR: ... or BUSY</summary>
         public string Code { get; set; }
 
         public bool IsOK
@@ -32,7 +32,7 @@ namespace Melvinor.Protocols.AT
         /// <summary>True for the final result codes that end an answer.</summary>
         public static bool IsFinal(string line)
         {
-            return line == "OK" || line == "ERROR" || line.StartsWith("+CME ERROR");
+            return line == "OK" || line == "ERROR" || line == "BUSY" || line.StartsWith("+CME ERROR");
         }
 
         #endregion
