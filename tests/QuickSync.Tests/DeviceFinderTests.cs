@@ -1,4 +1,7 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using Melvinor.Devices;
 using Oblenia.Middleware;
 using Xunit;
@@ -66,6 +69,33 @@ namespace QuickSync.Tests
                 finally
                 {
                     Environment.SetEnvironmentVariable("QUICKSYNC_BLUETOOTH", null);
+                }
+            }
+        }
+
+        [Fact]
+        public void UsbHandsetOnASerialPortIsFoundAndItsEmergencyModeReported()
+        {
+            using (var hs = new HandsetStandIn("serial=USB5", "product=SL400H", "connection=1"))
+            {
+                string tty = Path.Combine(hs.StateDir, "ttyHandset");
+                using (var socat = Process.Start(new ProcessStartInfo("socat", "PTY,link=" + tty + ",raw,echo=0 TCP:127.0.0.1:" + hs.Port) { UseShellExecute = false }))
+                {
+                    Environment.SetEnvironmentVariable("QUICKSYNC_SERIAL_PORTS", tty);
+                    try
+                    {
+                        Assert.True(SpinWait.SpinUntil(() => File.Exists(tty), 10000));
+                        DeviceCollection found = DeviceFinderUsb.FastGetUsbDevices();
+                        Device d = Assert.Single(found);
+                        Assert.Equal("USB5", d.SerialNumber);
+                        Assert.Equal("oblenia-sp://" + tty, d.Url);
+                        Assert.Equal(ConnSt.Emergency, d.LastConnectionState);
+                    }
+                    finally
+                    {
+                        Environment.SetEnvironmentVariable("QUICKSYNC_SERIAL_PORTS", null);
+                        socat.Kill();
+                    }
                 }
             }
         }

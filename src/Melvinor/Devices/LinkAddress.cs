@@ -56,7 +56,7 @@ namespace Melvinor.Devices
         {
             if (s.StartsWith("("))
                 return SchemeBluetooth;
-            if (s.StartsWith("COM", StringComparison.OrdinalIgnoreCase) || s.StartsWith("/dev/"))
+            if (s.StartsWith("COM", StringComparison.OrdinalIgnoreCase) || s.StartsWith("/"))
                 return SchemeSerial;
             IPAddress ip;
             string host = s.Split(':')[0];

@@ -88,7 +88,16 @@ namespace Melvinor.Devices
             {
                 SerialPort sp = new SerialPort(_la.Address, 115200, Parity.None, 8, StopBits.One);
                 sp.Handshake = Handshake.None;
-                sp.Open();
+                try
+                {
+                    sp.Open();
+                }
+                catch (IOException ex)
+                {
+                    // a pseudo-terminal (a handset linked with socat) takes no modem signals: use it as a plain file
+                    log.WriteInfo("{0}: {1}", _la.Address, ex.Message);
+                    return new FileStream(_la.Address, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+                }
                 return sp.BaseStream;
             }
         }
