@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
-using System.Xml;
 using Melvinor.Devices;
 using Melvinor.Protocols.Obex;
+using Melvinor.Protocols.Obex.Druid;
 using Xunit;
 using ZALRIRO.Structs;
 using static Melvinor.Data.Format.Versit;
@@ -79,9 +79,8 @@ namespace QuickSync.Tests
 
                 h.FileSystem.PutFile(FolderPath.ScreenSavers + "/sky.jpg", picture, null, null);
                 Assert.Equal(free - picture.Length, h.FileSystem.GetFreeSpace());
-                XmlDocument listing = h.FileSystem.GetFolderXml(FolderPath.ScreenSavers);
-                var file = (XmlElement)listing.DocumentElement.SelectSingleNode("file[@name='sky.jpg']");
-                Assert.Equal(picture.Length.ToString(), file.GetAttribute("size"));
+                var listing = EntryCollection.FromXml(h.FileSystem.GetFolderXml(FolderPath.ScreenSavers));
+                Assert.Equal(picture.Length, listing.FindById("sky.jpg").Size);
                 Assert.True(h.FileSystem.ExistsFile(FolderPath.ScreenSavers + "/sky.jpg"));
 
                 int reported = 0;

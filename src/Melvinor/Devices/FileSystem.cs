@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
 using System.Xml;
 using Melvinor.Protocols.Obex;
+using Melvinor.Protocols.Obex.Druid;
 
 namespace Melvinor.Devices
 {
@@ -69,12 +69,7 @@ namespace Melvinor.Devices
         public bool ExistsFile(string path)
         {
             string leaf = LeafOf(path);
-            foreach (XmlElement e in GetFolderXml(FolderOf(path)).DocumentElement.ChildNodes)
-            {
-                if (e.GetAttribute("name") == leaf)
-                    return true;
-            }
-            return false;
+            return EntryCollection.FromXml(GetFolderXml(FolderOf(path))).Exists(delegate(Entry e) { return e.Name == leaf; });
         }
 
         #endregion
@@ -91,13 +86,7 @@ namespace Melvinor.Devices
 
         public XmlDocument GetFolderXml(string path)
         {
-            XmlDocument doc = new XmlDocument();
-            doc.XmlResolver = null;
-            XmlReaderSettings xs = new XmlReaderSettings();
-            xs.DtdProcessing = DtdProcessing.Ignore;
-            using (XmlReader r = XmlReader.Create(new MemoryStream(GetFolderRaw(path)), xs))
-                doc.Load(r);
-            return doc;
+            return Utils.GetXmlFromObexData(GetFolderRaw(path));
         }
 
         #endregion
