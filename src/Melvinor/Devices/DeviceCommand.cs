@@ -21,12 +21,9 @@ namespace Melvinor.Devices
         public DeviceCommandAT(string command)
         {
             Command = command;
-            Timeout = DefaultTimeout;
         }
 
         public string Command { get; private set; }
-
-        public int Timeout { get; set; }
 
         /// <summary>The answer; null until the command was sent.</summary>
         public Result Result { get; internal set; }

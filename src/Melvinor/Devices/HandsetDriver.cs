@@ -148,7 +148,7 @@ namespace Melvinor.Devices
                 Open();
                 if (_obexMode || _at.Macros.InsideObex)
                     LeaveObex();
-                dc.Result = Send(dc.Command, dc.Timeout);
+                dc.Result = Send(dc.Command, DeviceCommandAT.DefaultTimeout);
             }
         }
 
