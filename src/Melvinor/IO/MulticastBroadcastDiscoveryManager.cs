@@ -9,14 +9,13 @@ namespace Melvinor.IO
 {
     /// <summary>
     /// Finds handsets on the local network: a discovery datagram to the group of the setting QUICKSYNC_DISCOVERY
-    /// (environment, "address:port", 239.255.65.0:6500 when unset); each handset answers "serial;product;port" from the
+    /// (environment, "address:port"; no search when unset); each handset answers "serial;product;port" from the
     /// address its link listens on.
     /// </summary>
     public class MulticastBroadcastDiscoveryManager
     {
         public const string Setting = "QUICKSYNC_DISCOVERY";
         public const string Query = "OBLENIA-DISCOVER";
-        private const string DefaultGroup = "239.255.65.0:6500";
         private static Logger log = new Logger("Discovery");
 
         public class Entry
@@ -28,9 +27,12 @@ namespace Melvinor.IO
 
         public List<Entry> SearchDevices(int timeoutMs)
         {
-            string[] ap = (Environment.GetEnvironmentVariable(Setting) ?? DefaultGroup).Split(':');
-            IPEndPoint group = new IPEndPoint(IPAddress.Parse(ap[0]), int.Parse(ap[1]));
             List<Entry> found = new List<Entry>();
+            string setting = Environment.GetEnvironmentVariable(Setting);
+            if (string.IsNullOrEmpty(setting))
+                return found;
+            string[] ap = setting.Split(':');
+            IPEndPoint group = new IPEndPoint(IPAddress.Parse(ap[0]), int.Parse(ap[1]));
             using (UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Any, 0)))
             {
                 byte[] q = Encoding.ASCII.GetBytes(Query);
