@@ -1,11 +1,6 @@
 using System;
-using OBLENIA.Framework;
 using InternalDB;
 using InternalDB.Interfaces;
-using UserHelp;
-using OBLENIA.Wording;
-using Oblenia.UI;
-using Melvinor.Lib.Cti;
 
 namespace OBLENIA.Synchronization
 {
@@ -139,7 +134,7 @@ namespace OBLENIA.Synchronization
             }
             catch (Exception)
             {
-                return new ContactWithMetaDataCollection(_managerPC.GetID(), managerHSID);
+                return new ContactWithMetaDataCollection(managerHSID, _managerPC.GetID());
             }
         }
 

@@ -207,7 +207,7 @@ namespace OBLENIA.Synchronization
       }
       catch
       {
-        _contactsFromInternalDB = new ContactWithMetaDataCollection(_managerPC.GetID(), _managerHS.GetID());
+        _contactsFromInternalDB = new ContactWithMetaDataCollection(_managerHS.GetID(), _managerPC.GetID());
       }
     }
 

@@ -623,6 +623,7 @@ namespace InternalDB
             NameFormat_16_3 = 1,
             /// <summary>No extension. Max length: 15. Really: ".jpg" in CP</summary>
             NameFormat_15_3 = 2,
+            longName = NameFormat_16_3, nm_cl = NameFormat_15_3,
         }
 
         /// <summary>

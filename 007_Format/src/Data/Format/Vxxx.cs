@@ -39,7 +39,7 @@ namespace Melvinor.Data.Format
                         case "UTF-8": return "utf-8";
                         case "GB2312": return "gb2312";
                     }
-                    return "utf-8"; ;
+                    return string.IsNullOrEmpty(A["CHARSET"]) ? "utf-8" : A["CHARSET"];
                 }
             }
 
@@ -832,7 +832,7 @@ namespace Melvinor.Data.Format
 
             public static implicit operator vObjectCollection(DateTime n)
             {
-                return new vObjectCollection() { new vObject(string.Empty, n.ToString("yyyy-MM-ddTHH:mm")) };
+                return new vObjectCollection() { new vObject(string.Empty, n.ToString("yyyy-MM-ddTHH:mm", System.Globalization.CultureInfo.InvariantCulture)) };
             }
 
             public static implicit operator vObjectCollection(string n)

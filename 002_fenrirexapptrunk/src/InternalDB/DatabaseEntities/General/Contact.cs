@@ -9,7 +9,7 @@ namespace InternalDB
     /// The property <see cref="Contact.Result"/> is used to check the resulting status after an Add, Update, Delete operation.
     /// </summary>
     [Serializable]
-    public class Contact : ICloneable
+    public partial class Contact : ICloneable
     {
         // This order determins the upload order into the internal DB.
         private string _firstName;
@@ -121,6 +121,7 @@ namespace InternalDB
             PhoneNumberOffice4 = 26,
             PhoneNumberCell3 = 27,
             PhoneNumberCell4 = 28,
+            PhoneNumberHome1, PhoneNumberOffice1, PhoneNumberCell1, HandsetContactID, InternalDBContactId,
         }
 
         /// <summary>
@@ -135,7 +136,11 @@ namespace InternalDB
             NotProceeded, 
             FailedFromUnknownReason,
             NoMatch,
-            Success_ButNoPicture
+            Success_ButNoPicture,
+            Unverified, WasUnchanged, CONTACT_HS_DELETED_EXTERNALLY,
+            Succeeded = Success, CONTACT_OK = Success, PbFull = NotEnoughSpace, CONTACT_HS_ERROR_LIST_FULL = NotEnoughSpace,
+            SucceededWithError = Success_ButNoPicture, CONTACT_HS_PICTURE_NOT_SAVED_CANT_HANDLE_SIZE = Success_ButNoPicture,
+            Failed = FailedFromUnknownReason, InternalError = NotProceeded,
         }
 
 
@@ -163,7 +168,11 @@ namespace InternalDB
             /// Removes the contact from BaseStation while performing <see cref="ContactsManager.Synchronize()"/>.
             /// </summary>
             ToDelete,
-            TransferingFile
+            TransferingFile,
+            Ignore, AlreadyResolved, Write, DeleteAll,
+            NotChanged = None, Read = ToRead, CONTACT_FAKE_EVENT_INTERNAL_OPERATION = Ignore,
+            Add = ToAdd, New = ToAdd, CONTACT_INSERT = ToAdd, Mod = ToModify, Modified = ToModify, Update = ToModify, CONTACT_MODIFY = ToModify,
+            Del = ToDelete, Deleted = ToDelete, Delete = ToDelete, CONTACT_DELETE = ToDelete,
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using InternalDB;
 using InternalDB.Interfaces;
-using Melvinor.Data.Format.Versit;
+using static Melvinor.Data.Format.Versit;
 
 namespace Melvinor.Middleware.Utils
 {
@@ -288,12 +288,12 @@ namespace Melvinor.Middleware.Utils
                 vc.FirstName = c.FirstName;
                 vc.Surname = c.Surname;
                 var preferredNumber = GetPreferredNumber(c);
-                vc.SetNumber("HOME", c.PhoneNumberHomePKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberHome), preferredNumber == PreferredNumber.Home);
-                vc.SetNumber("HOME", c.PhoneNumberHome2PKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberHome2), preferredNumber == PreferredNumber.Home2);
-                vc.SetNumber("WORK", c.PhoneNumberOfficePKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberOffice), preferredNumber == PreferredNumber.Office);
-                vc.SetNumber("WORK", c.PhoneNumberOffice2PKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberOffice2), preferredNumber == PreferredNumber.Office2);
-                vc.SetNumber("CELL", c.PhoneNumberCellPKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberCell), preferredNumber == PreferredNumber.Cell);
-                vc.SetNumber("CELL", c.PhoneNumberCell2PKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberCell2), preferredNumber == PreferredNumber.Cell2);
+                vc.SetNumber("HOME", c.PhoneNumberHomePKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberHome), preferredNumber == PreferredNumber.Home ? c.PhoneNumberHomePKey : null);
+                vc.SetNumber("HOME", c.PhoneNumberHome2PKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberHome2), preferredNumber == PreferredNumber.Home2 ? c.PhoneNumberHome2PKey : null);
+                vc.SetNumber("WORK", c.PhoneNumberOfficePKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberOffice), preferredNumber == PreferredNumber.Office ? c.PhoneNumberOfficePKey : null);
+                vc.SetNumber("WORK", c.PhoneNumberOffice2PKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberOffice2), preferredNumber == PreferredNumber.Office2 ? c.PhoneNumberOffice2PKey : null);
+                vc.SetNumber("CELL", c.PhoneNumberCellPKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberCell), preferredNumber == PreferredNumber.Cell ? c.PhoneNumberCellPKey : null);
+                vc.SetNumber("CELL", c.PhoneNumberCell2PKey, ConversionNumbers.ValidateStringToNumber(c.PhoneNumberCell2), preferredNumber == PreferredNumber.Cell2 ? c.PhoneNumberCell2PKey : null);
                 DateTime specialDate;
                 if (DateTime.TryParse(c.SpecialDate, out specialDate))
                 {
@@ -639,19 +639,19 @@ namespace Melvinor.Middleware.Utils
                 bool first = true;
                 while (num < MaxNumbers && ((homeNumbers.Count > 0 || workNumbers.Count > 0 || cellNumbers.Count > 0)))
                 {
-                    for (int i = 0; (i < homeNumbers.Count) && (num < 2 || (!first && num < MaxNumbers)); num++, i++)
+                    for (int i = 0; (i < homeNumbers.Count) && (num < 2 || (!first && num < MaxNumbers)); num++)
                     {
                         AddNumber(vc, PhoneNumberType.Home, homeNumbers[i]);
                         homeNumbers.RemoveAt(i);
                     }
 
-                    for (int i = 0; (i < workNumbers.Count) && (num < 3 || (!first && num < MaxNumbers)); num++, i++)
+                    for (int i = 0; (i < workNumbers.Count) && (num < 3 || (!first && num < MaxNumbers)); num++)
                     {
                         AddNumber(vc, PhoneNumberType.Work, workNumbers[i]);
                         workNumbers.RemoveAt(i);
                     }
 
-                    for (int i = 0; (i < cellNumbers.Count) && (num < MaxNumbers); num++, i++)
+                    for (int i = 0; (i < cellNumbers.Count) && (num < MaxNumbers); num++)
                     {
                         AddNumber(vc, PhoneNumberType.Cell, cellNumbers[i]);
                         cellNumbers.RemoveAt(i);

@@ -1,12 +1,10 @@
 using System;
 using InternalDB.Interfaces;
-using Melvinor.Data.Format.Versit; 
+using static Melvinor.Data.Format.Versit; 
 using Melvinor.Diagnostics;
 using Melvinor.Middleware.Utils;
-using Melvinor.Middleware.DB;
 using Melvinor.IO;
 using Melvinor.Exceptions;
-using Melvinor.Protocols.Pim;
 using Newtonsoft.Json;
 using Melvinor.Contacts;
 using System.Diagnostics;

@@ -1,10 +1,9 @@
 #region Using Directives
 
 using Melvinor.Contacts;
-using Melvinor.Data.Format.Versit;
+using static Melvinor.Data.Format.Versit;
 using Melvinor.Diagnostics;
 using Melvinor.IO;
-using PInvoke;
 using System;
 using System.Diagnostics;
 using System.IO;

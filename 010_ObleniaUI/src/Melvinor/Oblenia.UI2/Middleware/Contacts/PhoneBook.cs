@@ -1,9 +1,8 @@
 using System;
 using System.IO;
-using Melvinor.Data.Format.Versit;
+using static Melvinor.Data.Format.Versit;
 using Melvinor.Diagnostics;
 using Melvinor.IO;
-using PInvoke;
 using Melvinor.Contacts;
 
 namespace Oblenia.Middleware.Contacts

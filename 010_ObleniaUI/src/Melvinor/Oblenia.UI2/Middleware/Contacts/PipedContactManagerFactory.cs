@@ -1,6 +1,5 @@
 using Melvinor.Contacts;
 using Melvinor.Diagnostics;
-using InternalDB.Interfaces.ExternalDB;
 using ExternalDBType = InternalDB.Interfaces.ExternalDBType;
 
 namespace Oblenia.Middleware.Contacts
