@@ -2,7 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Collections.Specialized;
 
-using Melvinor.Data.Format.Versit;
+using static Melvinor.Data.Format.Versit;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace Melvinor.Contacts
 {
@@ -140,7 +141,7 @@ namespace Melvinor.Contacts
 			vCard vc = new vCard();
 			vc.FirstName = ci.FirstName;
 			vc.Surname = ci.LastName;
-			(vc["DisplayName"] as vProperty).V = ci.FullName;
+			vc["DisplayName"].V = ci.FullName;
 			byte[] pictureData = _iop.GetPictureData(ci);
 			if (null != pictureData && pictureData.Length > 0)
 			{

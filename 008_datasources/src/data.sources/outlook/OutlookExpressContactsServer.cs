@@ -1,5 +1,5 @@
 using System;
-using Melvinor.Data.Format.Versit;
+using static Melvinor.Data.Format.Versit;
 using System.ComponentModel;
 using System.Collections.Specialized;
 

@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using Melvinor.Contacts;
+using Oblenia.Middleware;
+using Xunit;
+using static Melvinor.Data.Format.Versit;
+
+namespace QuickSync.Tests
+{
+    /// <summary>
+    /// The Outlook-family sources, run once for the tests of the collection on stand-in stores in a temp folder.
+    /// </summary>
+    public class OutlookSources : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "qs-sources-" + Guid.NewGuid().ToString("N"));
+
+        public OutlookSources()
+        {
+            Microsoft.Office.Interop.Outlook.Application.DataFolder = Path.Combine(Folder, "outlook");
+            WindowsContacts.ContactStore.Folder = Path.Combine(Folder, "contacts");
+            Oblenia.Outlook.Program.RunApplicationAsync(null);
+            Assert.True(Melvinor.Threading.ThreadUtils.BusyWait(
+                () => FuzzTec.NamedPipes20.NamedPipeClient.NamedPipeExists("melvinor.gds.outlookcontrol"), 15000, 100));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    [CollectionDefinition("Outlook sources")]
+    public class OutlookSourcesCollection : ICollectionFixture<OutlookSources>
+    {
+    }
+
+    [Collection("Outlook sources")]
+    public class ContactSourcesTests
+    {
+        private readonly OutlookSources _sources;
+
+        public ContactSourcesTests(OutlookSources sources)
+        {
+            _sources = sources;
+        }
+
+        private static vCard Card(string text)
+        {
+            return Utils2.vCardFromString(text);
+        }
+
+        [Fact]
+        public void OutlookSourceReadsAddsAndModifiesContactsOverItsProtocol()
+        {
+            Assert.Contains(ContactsSourceInfoCollection.Enumerate(true, false), s => s.Path == "melvinor.gds.contactsource.outlook");
+
+            using (var client = new RemoteStringClient("melvinor.gds.contactsource.outlook")) {
+                Assert.Equal("id-Outlook", client.Invoke("get-id"));
+                Assert.StartsWith("12.", client.Invoke("get-source-version"));
+                string folder = client.Invoke("get-folders").Split(new[] { "\r\n" }, StringSplitOptions.None)[0];
+                Assert.Equal("OK", client.Invoke("set-folder n=" + folder));
+                Assert.Equal("0", client.Invoke("get-count"));
+
+                var added = Card(client.Invoke("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Roe;Jane\r\nTEL;CELL;N=1:+49 172 555\r\nEND:VCARD\r\n"));
+                Assert.Equal("Jane", added.FirstName);
+                Assert.False(string.IsNullOrEmpty(added.MUID));
+
+                Assert.Equal("OK", client.Invoke("reset-cursor"));
+                Assert.Equal("1", client.Invoke("get-count"));
+                var read = Card(client.Invoke("get-next-contact"));
+                Assert.Equal(added.MUID, read.MUID);
+                Assert.Equal("+49 172 555", read.PhoneNumberCell1);
+                Assert.Equal("", client.Invoke("get-next-contact"));
+
+                read.PhoneNumberCell1 = "+49 172 666";
+                Assert.Equal("+49 172 666", Card(client.Invoke("mod-contact\r\n" + read)).PhoneNumberCell1);
+                Assert.Equal("Roe", Card(client.Invoke("find-by-phone phone=0172666")).Surname);
+
+                Assert.StartsWith("ERROR", client.Invoke("mod-contact\r\nBEGIN:VCARD\r\nX-MUID:nobody\r\nEND:VCARD\r\n"));
+                Assert.StartsWith("ERROR", client.Invoke("no-such-command"));
+            }
+            Assert.Contains("+49 172 666", File.ReadAllText(Path.Combine(_sources.Folder, "outlook", "outlook.json")));
+        }
+
+        [Fact]
+        public void WindowsAddressBookSourceKeepsContactsAsCardFiles()
+        {
+            var source = ContactsSourceInfoCollection.Enumerate(true, false).Find(s => s.Prio == "0");
+
+            using (var client = new RemoteStringClient(source.Path)) {
+                Assert.Equal("id-WAB", client.Invoke("get-id"));
+                var added = Card(client.Invoke("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Doe;John\r\nTEL;HOME;N=1:089 1234\r\nEND:VCARD\r\n"));
+                Assert.True(File.Exists(Path.Combine(_sources.Folder, "contacts", added.MUID + ".vcf")));
+                Assert.Equal("OK", client.Invoke("reset-cursor"));
+                var read = Card(client.Invoke("get-next-contact"));
+                Assert.Equal("Doe", read.Surname);
+                Assert.Equal(added.MUID, read.MUID);
+            }
+        }
+    }
+}
