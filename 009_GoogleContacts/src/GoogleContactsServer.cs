@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using Melvinor.Contacts;
-using Melvinor.Data.Format.Versit;
+using static Melvinor.Data.Format.Versit;
 using Melvinor.DependencyInjection;
 using Melvinor.Runtime;
 using Melvinor.Threading;

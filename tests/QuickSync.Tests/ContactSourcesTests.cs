@@ -98,4 +98,41 @@ namespace QuickSync.Tests
             }
         }
     }
+
+    public class GoogleSourceTests
+    {
+        [Fact]
+        public void ContactAddedThroughTheGoogleServerIsFoundByPhone()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "qs-google-" + Guid.NewGuid().ToString("N"));
+            Google.Contacts.ContactsRequest.DataFolder = folder;
+            Oblenia.GoogleContacts.Services.SettingsProvider.FilePath = Path.Combine(folder, "settings.json");
+            var bootstrapper = new ZALRIRO.UI.DependencyInjectionBootstrapper();
+            bootstrapper.Run();
+            try {
+                new SocketContactsServer(new Oblenia.GoogleContacts.GoogleContactsServer()).Run(true);
+                Oblenia.GoogleContacts.Authorization.AuthenticatedRequestHandler.Authorize("jane@example.com");
+
+                using (var client = new RemoteStringClient("melvinor.gds.contactsource.googlecontacts")) {
+                    Assert.Equal("id-GoogleContacts", client.Invoke("get-id"));
+                    string[] folders = client.Invoke("get-folders").Split(new[] { "\r\n" }, StringSplitOptions.None);
+                    Assert.Equal("Melvinor", folders[1]);
+                    Assert.Contains("My Contacts", folders);
+                    Assert.Equal("OK", client.Invoke("set-folder n=" + folders[0]));
+
+                    var added = Utils2.vCardFromString(client.Invoke("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Roe;Jane\r\nTEL;CELL;N=1:+49 172 5551234\r\nEND:VCARD\r\n"));
+                    Assert.Equal("+49 172 5551234", added.PhoneNumberCell1);
+                    Assert.Equal("1", client.Invoke("get-count"));
+
+                    var found = Utils2.vCardFromString(client.Invoke("find-by-phone phone=01725551234"));
+                    Assert.Equal("Jane", found.FirstName);
+                    Assert.Equal("Roe", found.Surname);
+                    Assert.StartsWith("ERROR", client.Invoke("find-by-phone phone=0899999"));
+                }
+            } finally {
+                bootstrapper.Dispose();
+                Directory.Delete(folder, true);
+            }
+        }
+    }
 }
