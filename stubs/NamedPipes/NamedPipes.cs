@@ -70,17 +70,35 @@ namespace FuzzTec.NamedPipes20
     {
         private NamedPipeClient(PipeStream stream) : base(stream) { }
 
+        /// <summary>
+        /// Connects when the server takes the connection (it sends one byte); while it serves another client this
+        /// waits, as Windows' pipes do for a busy pipe, up to 5 s.
+        /// </summary>
         public static NamedPipeClient Connect(string name)
         {
-            var stream = new NamedPipeClientStream(".", name, PipeDirection.InOut);
-            try {
-                stream.Connect(5000);
-            } catch (Exception ex) {
+            var deadline = DateTime.UtcNow.AddMilliseconds(5000);
+            while (true) {
+                var stream = new NamedPipeClientStream(".", name, PipeDirection.InOut);
+                Exception error;
+                try {
+                    stream.Connect(Math.Max(1, (int)(deadline - DateTime.UtcNow).TotalMilliseconds));
+                    var accepted = new byte[1];
+                    var read = stream.BeginRead(accepted, 0, 1, null, null);
+                    if (read.AsyncWaitHandle.WaitOne(Math.Max(1, (int)(deadline - DateTime.UtcNow).TotalMilliseconds))
+                            && stream.EndRead(read) == 1 && accepted[0] == ACCEPTED)
+                        return new NamedPipeClient(stream);
+                    error = new IOException("The server did not take the connection.");
+                } catch (Exception ex) {
+                    error = ex;
+                }
                 stream.Dispose();
-                throw new NamedPipeIOException(ex.Message, 2);
+                if (DateTime.UtcNow >= deadline)
+                    throw new NamedPipeIOException(error.Message, 2);
+                System.Threading.Thread.Sleep(50);
             }
-            return new NamedPipeClient(stream);
         }
+
+        internal const int ACCEPTED = 1;
 
         public static bool NamedPipeExists(string name)
         {
@@ -100,6 +118,8 @@ namespace FuzzTec.NamedPipes20
         public NamedPipeConnection Accept()
         {
             _stream.WaitForConnection();
+            _stream.WriteByte(NamedPipeClient.ACCEPTED);
+            _stream.Flush();
             return new NamedPipeConnection(_stream);
         }
 

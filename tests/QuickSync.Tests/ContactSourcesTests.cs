@@ -9,6 +9,7 @@ namespace QuickSync.Tests
 {
     /// <summary>
     /// The Outlook-family sources, run once for the tests of the collection on stand-in stores in a temp folder.
+    /// A source serves one client at a time, so the tests that use sources run one after the other.
     /// </summary>
     public class OutlookSources : IDisposable
     {
@@ -85,9 +86,10 @@ namespace QuickSync.Tests
         [Fact]
         public void WindowsAddressBookSourceKeepsContactsAsCardFiles()
         {
-            var source = ContactsSourceInfoCollection.Enumerate(true, false).Find(s => s.Prio == "0");
+            // the host serves Windows Contacts from Windows Vista on, else the Windows Address Book
+            string path = "melvinor.gds.contactsource." + (Environment.OSVersion.Version.Major >= 6 ? "windowscontacts" : "outlookexpress");
 
-            using (var client = new RemoteStringClient(source.Path)) {
+            using (var client = new RemoteStringClient(path)) {
                 Assert.Equal("id-WAB", client.Invoke("get-id"));
                 var added = Card(client.Invoke("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Doe;John\r\nTEL;HOME;N=1:089 1234\r\nEND:VCARD\r\n"));
                 Assert.True(File.Exists(Path.Combine(_sources.Folder, "contacts", added.MUID + ".vcf")));
@@ -97,8 +99,22 @@ namespace QuickSync.Tests
                 Assert.Equal(added.MUID, read.MUID);
             }
         }
+        [Fact]
+        public void CloseServerOnTheControlPipeClosesTheSourcesUntilTheNextLaunch()
+        {
+            using (var control = new Melvinor.IO.NamedPipeStringClient("melvinor.gds.outlookcontrol"))
+                Assert.Equal("OK", control.Invoke("CloseServer"));
+            Oblenia.Outlook.Program.WaitForFinish();
+            using (var client = new RemoteStringClient("melvinor.gds.contactsource.outlook"))
+                Assert.StartsWith("ERROR", client.Invoke("get-status"));
+
+            Oblenia.Outlook.Program.RunApplicationAsync(null);
+            using (var client = new RemoteStringClient("melvinor.gds.contactsource.outlook"))
+                Assert.Equal("OK", client.Invoke("get-status"));
+        }
     }
 
+    [Collection("Outlook sources")]
     public class GoogleSourceTests
     {
         [Fact]
