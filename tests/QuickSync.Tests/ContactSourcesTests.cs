@@ -131,6 +131,7 @@ namespace QuickSync.Tests
 
                 using (var client = new RemoteStringClient("melvinor.gds.contactsource.googlecontacts")) {
                     Assert.Equal("id-GoogleContacts", client.Invoke("get-id"));
+                    Assert.StartsWith("OK\r\n{", client.Invoke("get-provider-info"));
                     string[] folders = client.Invoke("get-folders").Split(new[] { "\r\n" }, StringSplitOptions.None);
                     Assert.Equal("Melvinor", folders[1]);
                     Assert.Contains("My Contacts", folders);
