@@ -559,7 +559,7 @@ namespace ZALRIRO.UI
         private static Logger log = new Logger("HW");
         private static Thread _thInternetAccess;
         private static bool _internetAccess = false;
-        private static string _urlInternetAccess = "http://www.vendor.example/";
+        private static string _urlInternetAccess = Environment.GetEnvironmentVariable("QUICKSYNC_INTERNET_URL") ?? "http://127.0.0.1/";
 
         public static void Init()
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using ZALRIRO.UI;
-using ZALRIRO.UI.PC_CAB;
 using Melvinor.Diagnostics;
 
 namespace ZALRIRO

@@ -60,14 +60,7 @@ namespace ZALRIRO.UI
         private ObleniaMessageBox(string text, string caption, Buttons buttons, MessageBoxIcon icon, bool doNotShowAgain)
         {
             Text = caption;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
-            Icon = Properties.Resources.ApplicationIcon;
+            SetDialogStyle(this);
 
             TableLayoutPanel layout = new TableLayoutPanel();
             layout.AutoSize = true;
@@ -121,7 +114,20 @@ namespace ZALRIRO.UI
 
         #region helpers
 
-        private static Button AddButton(Control panel, string text, DialogResult result)
+        /// <summary>A small fixed dialog around its content, over its owner, with the program's icon.</summary>
+        internal static void SetDialogStyle(Form form)
+        {
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.MaximizeBox = false;
+            form.MinimizeBox = false;
+            form.ShowInTaskbar = false;
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.AutoSize = true;
+            form.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            form.Icon = Properties.Resources.ApplicationIcon;
+        }
+
+        internal static Button AddButton(Control panel, string text, DialogResult result)
         {
             Button button = new Button();
             button.Text = text;

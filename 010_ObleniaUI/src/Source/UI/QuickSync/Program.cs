@@ -144,7 +144,7 @@ namespace ZALRIRO
                 bool isNewInstance = false;
                 try
                 {
-                    using (var instanceGuard = new Mutex(true, GUID_APP_SINGLE_INSTANCE_GUARD, out isNewInstance))
+                    using (var instanceGuard = new GlobalMutex(true, GUID_APP_SINGLE_INSTANCE_GUARD, out isNewInstance))
                     {
                         if (isNewInstance)
                         {
