@@ -73,7 +73,7 @@ namespace ZALRIRO
             {
                 UserActionConfig.Data.@set[d.SerialNumber] = null;
             }
-            else
+            else if (!string.IsNullOrEmpty(d.BthAddr))
             {
                 s = d.BthAddr;
                 Devices.RemoveByBluetooth( d.BthAddr );
