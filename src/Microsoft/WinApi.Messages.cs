@@ -42,7 +42,7 @@ namespace Microsoft
         private const string FIND = "FIND";
         private const string COPYDATA = "COPYDATA";
 
-        private static readonly Logger _log = new Logger("WinApi");
+        private static readonly Logger _pipeLog = new Logger("WinApi");
         private static readonly MethodInfo _wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
         private static readonly Dictionary<IntPtr, string> _remoteWindows = new Dictionary<IntPtr, string>();
         private static Thread _windowsServer;
@@ -180,7 +180,7 @@ namespace Microsoft
                         }
                         catch (Exception ex)
                         {
-                            _log.WriteError("window messages: {0}", ex.Message);
+                            _pipeLog.WriteError("window messages: {0}", ex.Message);
                         }
                         pipe.Disconnect();
                     }
@@ -188,7 +188,7 @@ namespace Microsoft
             }
             catch (Exception ex)
             {
-                _log.WriteError("window messages: {0}", ex.Message);
+                _pipeLog.WriteError("window messages: {0}", ex.Message);
             }
         }
 
@@ -210,7 +210,7 @@ namespace Microsoft
             }
             catch (Exception ex)
             {
-                _log.WriteError("{0}: {1}", pipeName, ex.Message);
+                _pipeLog.WriteError("{0}: {1}", pipeName, ex.Message);
                 return null;
             }
         }

@@ -17,7 +17,7 @@ namespace ZALRIRO.UI
                 return;
             _splash = new FormSplash();
             _splash.Show();
-            _splash.Refresh();
+            Application.DoEvents();
         }
 
         public static void HideSplashScreen()
