@@ -73,7 +73,7 @@ namespace ZALRIRO
             {
                 UserActionConfig.Data.@set[d.SerialNumber] = null;
             }
-            else
+            else if (!string.IsNullOrEmpty(d.BthAddr))
             {
                 s = d.BthAddr;
                 Devices.RemoveByBluetooth( d.BthAddr );
@@ -144,7 +144,7 @@ namespace ZALRIRO
                 bool isNewInstance = false;
                 try
                 {
-                    using (var instanceGuard = new Mutex(true, GUID_APP_SINGLE_INSTANCE_GUARD, out isNewInstance))
+                    using (var instanceGuard = new GlobalMutex(true, GUID_APP_SINGLE_INSTANCE_GUARD, out isNewInstance))
                     {
                         if (isNewInstance)
                         {
