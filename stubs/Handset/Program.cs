@@ -5,10 +5,12 @@
 //
 // --port 0 takes a free port; the first line printed is "LISTENING <port>". --discovery answers the program's network
 // discovery datagrams on 127.0.0.1:PORT with "serial;product;port" (0 takes a free port, printed as "DISCOVERY <port>"). Every command it gets is printed
-// ("AT> ...", "OBEX> ..."). DIR holds settings.txt (serial, product, firmware, firmwareUrl, pin, ...; written with
+// ("AT> ...", "OBEX> ..."). DIR holds settings.txt (serial, product, firmware, firmwareUrl, interface, reboot, pin, ...; written with
 // defaults when missing), the media folders under files/ and the phonebook as vCards under pb/. Lines typed on standard
 // input: "ring NUMBER [NAME]" sends RING, +CLIP and +CNIP to the connected programs, "hangup" sends NO CARRIER,
-// "quit" ends it; --ring sends a call every 5 seconds.
+// "quit" ends it; --ring sends a call every 5 seconds. A firmware update (AT^SFWH/SFWD/SFWC/SFWR, see DeviceUpdater)
+// takes a binary whose header names "product;version;size" and whose last two bytes are its CRC-16; the handset is silent
+// for "reboot" ms after AT^SFWR and then runs the new version.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +28,7 @@ namespace HandsetStandIn
         private static readonly List<Session> Sessions = new List<Session>();
         internal static State State;
         internal static bool InCall;
+        internal static DateTime RebootUntil;
 
         private static int Main(string[] args)
         {
@@ -140,7 +143,7 @@ namespace HandsetStandIn
 
         private static readonly string[] Defaults =
         {
-            "serial=3C0A4B1F2E", "product=SL400H", "firmware=02.50", "firmwareUrl=", "dectName=INT 1", "pin=",
+            "serial=3C0A4B1F2E", "product=SL400H", "firmware=02.50", "firmwareUrl=", "interface=0", "reboot=2000", "dectName=INT 1", "pin=",
             "features=CTI,DUMP", "charset=UTF-8", "connection=0", "battery=0,80", "signal=25,99", "memory=1048576",
             "pbMax=500", "clip=128x128", "screen=240x320",
             "mm.Clip=30720,jpg,bmp", "mm.Pict=65536,jpg,bmp,gif,png", "mm.Ringtone=131072,722,L22",
@@ -179,6 +182,9 @@ namespace HandsetStandIn
         {
             get { return Settings[key]; }
         }
+
+        /// <summary>An update was installed: the handset reboots into it.</summary>
+        public bool Installed;
 
         public string FilesRoot
         {
@@ -257,7 +263,8 @@ namespace HandsetStandIn
                     Obex();
                     continue;
                 }
-                Reply(Answer(cmd));
+                if (DateTime.UtcNow >= Program.RebootUntil)
+                    Reply(Answer(cmd));
             }
         }
 
@@ -308,7 +315,7 @@ namespace HandsetStandIn
                 case "AT+CGMR": return Value(St["firmware"]);
                 case "AT^SHSN?": return Value("^SHSN: \"" + St["dectName"] + "\"");
                 case "AT^SURL": return Value("^SURL: \"" + St["firmwareUrl"] + "\"");
-                case "AT^SGST": return Value("^SGST: " + St["connection"]);
+                case "AT^SGST": return Value("^SGST: " + St["connection"] + "," + St["interface"]);
                 case "AT^LOSF=?": return Value("^LOSF: (" + St["features"] + ")");
                 case "AT+CBC": return Value("+CBC: " + St["battery"]);
                 case "AT+CSQ": return Value("+CSQ: " + St["signal"]);
@@ -326,6 +333,8 @@ namespace HandsetStandIn
                     Program.InCall = false;
                     return was ? new[] { "OK", "NO CARRIER" } : new[] { "OK" };
             }
+            if (cmd.StartsWith("AT^SFW"))
+                return Update(cmd);
             if (cmd.StartsWith("ATD") && cmd.Length > 3)
             {
                 Program.InCall = true;
@@ -337,6 +346,57 @@ namespace HandsetStandIn
         private static string[] Value(string v)
         {
             return new[] { v, "OK" };
+        }
+
+        #endregion
+
+        #region Firmware update
+
+        private string[] _fwHeader;
+        private readonly MemoryStream _fw = new MemoryStream();
+
+        private string[] Update(string cmd)
+        {
+            string arg = cmd.Substring(cmd.IndexOf('=') + 1);
+            switch (cmd.Substring(0, Math.Min(cmd.Length, 8)))
+            {
+                case "AT^SFWH=":
+                    byte[] h = Unhex(arg);
+                    _fwHeader = Encoding.ASCII.GetString(h, 4, (h[2] | h[3] << 8) - 4).Split(';');
+                    _fw.SetLength(0);
+                    bool newer = _fwHeader[0] == St["product"] && string.CompareOrdinal(_fwHeader[1], St["firmware"]) > 0;
+                    return Value("^SFWH: transfer_header," + (newer ? _fwHeader[2] : "0"));
+                case "AT^SFWD=":
+                    byte[] b = Unhex(arg);
+                    _fw.Write(b, 0, b.Length);
+                    return new[] { "OK" };
+                case "AT^SFWC":
+                    return Value("^SFWC: " + (CrcOk() ? "crc_ok" : "crc_nok,1"));
+                case "AT^SFWR":
+                    if (!CrcOk())
+                        return new[] { "ERROR" };
+                    St.Installed = true;
+                    St.Settings["firmware"] = _fwHeader[1];
+                    Program.RebootUntil = DateTime.UtcNow.AddMilliseconds(int.Parse(St["reboot"]));
+                    return Value("^SFWR: up_brb," + St["reboot"]);
+                case "AT^SFWS?":
+                    return Value("^SFWS: " + (St.Installed ? "up_fin" : "up_inc"));
+            }
+            return new[] { "ERROR" };
+        }
+
+        private bool CrcOk()
+        {
+            byte[] d = _fw.ToArray();
+            return d.Length > 2 && Melvinor.Crc16.ComputeChecksum(0x55AA, d, 0, d.Length - 2) == (d[d.Length - 2] | d[d.Length - 1] << 8);
+        }
+
+        private static byte[] Unhex(string hex)
+        {
+            byte[] b = new byte[hex.Length / 2];
+            for (int i = 0; i < b.Length; i++)
+                b[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
+            return b;
         }
 
         #endregion

@@ -188,7 +188,7 @@ namespace Melvinor.Devices
             if (r.Code == null)
             {
                 if (_link == null)
-                    throw new IOException("Link closed");
+                    throw new Melvinor.IO.DataLinkException("Link closed");
                 if (!DeviceCommandAT.ForceTimeoutAsERROR)
                     throw new TimeoutException(command);
                 r.Code = "ERROR";
@@ -314,7 +314,7 @@ namespace Melvinor.Devices
         private void Open()
         {
             if (_disposed)
-                throw new ObjectDisposedException("HandsetDriver");
+                throw new InvalidConnectionStateException("HandsetDriver");
             if (_link != null)
                 return;
             RiseState(ConnectionState.Connecting);

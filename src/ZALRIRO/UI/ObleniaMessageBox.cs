@@ -21,7 +21,7 @@ namespace ZALRIRO.UI
 
         private const int TEXT_WIDTH = 360;
 
-        private readonly CheckBox _cbDoNotShowAgain;
+        private CheckBox _cbDoNotShowAgain;
 
         #endregion
 
@@ -59,12 +59,26 @@ namespace ZALRIRO.UI
 
         private ObleniaMessageBox(string text, string caption, Buttons buttons, MessageBoxIcon icon, bool doNotShowAgain)
         {
+            StartPosition = FormStartPosition.CenterParent;
+            Label label = new Label();
+            label.AutoSize = true;
+            label.Text = text;
+            Build(label, caption, buttons, icon, doNotShowAgain);
+        }
+
+        /// <summary>For a box that shows its text in a control of its own (see Build).</summary>
+        protected ObleniaMessageBox()
+        {
+        }
+
+        /// <summary>Lays the box out around the control that shows its text.</summary>
+        protected void Build(Control label, string caption, Buttons buttons, MessageBoxIcon icon, bool doNotShowAgain)
+        {
             Text = caption;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
             AutoSize = true;
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
             Icon = Properties.Resources.ApplicationIcon;
@@ -84,10 +98,7 @@ namespace ZALRIRO.UI
                 layout.Controls.Add(pic, 0, 0);
             }
 
-            Label label = new Label();
-            label.AutoSize = true;
             label.MaximumSize = new Size(TEXT_WIDTH, 0);
-            label.Text = text;
             label.Margin = new Padding(3, 3, 3, 12);
             layout.Controls.Add(label, 1, 0);
 

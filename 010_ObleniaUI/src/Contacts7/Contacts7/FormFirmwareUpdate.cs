@@ -4,7 +4,7 @@ using System.Drawing.Text;
 using System.Threading;
 using System.Windows.Forms;
 
-using Melvinor.Data.Products;
+using Features = Melvinor.Data.Products.Features;
 using Melvinor.Devices;
 using Melvinor.Diagnostics;
 using Melvinor.Protocols.AT.Struct;
@@ -17,7 +17,6 @@ using ZALRIRO.UI.Properties;
 
 using Oblenia.Firmware;
 using Oblenia.Wording;
-using Oblenia.Settings;
 
 using InternalDB.Interfaces;
 
@@ -245,7 +244,7 @@ namespace ZALRIRO.UI
 
 								try
 								{
-									updateRequired = fuMgr.QuickUpdateCheck(handsetDriver, true, pv.Progress);
+									updateRequired = fuMgr.QuickUpdateCheck(handsetDriver, true, pv.Progress, abort);
 									new UserActionConfig.Firmware(this._device.SerialNumber).UpdateRequired = updateRequired;
 								}
 								catch (FirmwareUpdateException e)
@@ -403,7 +402,8 @@ namespace ZALRIRO.UI
 										case UserHelpContext.FW_NOT_FOUND:
 										case UserHelpContext.FW_LEN_INVALID:
 										case UserHelpContext.FW_UPDATE_FAILED:
-											fud = (canEmergency) ? FirmwareUpdateDialogManager.FUD.MajorError : FirmwareUpdateDialogManager.FUD.NoEmergencyFlash;
+										case UserHelpContext.Device_FirmwareUpdate_GeneralError:
+											fud = (canEmergency) ? FirmwareUpdateDialogManager.FUD.MajorError : FirmwareUpdateDialogManager.FUD.MajorErrorNoEmergency;
 											mt = MessageType.Error;
 											break;
 										default:
@@ -623,7 +623,7 @@ namespace ZALRIRO.UI
 
 								try
 								{
-									updateRequired = fuMgr.QuickUpdateCheck(handsetDriver, true, pv.Progress);
+									updateRequired = fuMgr.QuickUpdateCheck(handsetDriver, true, pv.Progress, abort);
 								}
 								catch (FirmwareUpdateException e)
 								{
@@ -755,7 +755,8 @@ namespace ZALRIRO.UI
 										case UserHelpContext.FW_NOT_FOUND:
 										case UserHelpContext.FW_LEN_INVALID:
 										case UserHelpContext.FW_UPDATE_FAILED:
-											fud = (canEmergency) ? FirmwareUpdateDialogManager.FUD.MajorError : FirmwareUpdateDialogManager.FUD.NoEmergencyFlash;
+										case UserHelpContext.Device_FirmwareUpdate_GeneralError:
+											fud = (canEmergency) ? FirmwareUpdateDialogManager.FUD.MajorError : FirmwareUpdateDialogManager.FUD.MajorErrorNoEmergency;
 											mt = MessageType.Error;
 											break;
 										default:

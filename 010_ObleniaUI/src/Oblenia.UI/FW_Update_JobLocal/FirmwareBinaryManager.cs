@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Security.Principal;
-using Microsoft.PInvoke;
 using Melvinor.Diagnostics;
 using System.Runtime.CompilerServices;
 using Melvinor.Threading;

@@ -11,8 +11,6 @@ using Microsoft.Win32.SafeHandles;
 using System.Net.NetworkInformation;
 using Melvinor.Diagnostics;
 using System.Runtime.CompilerServices;
-using Microsoft.PInvoke;
-using ZALRIRO.Contacts;
 using Oblenia.Wording;
 using Melvinor.Devices;
 using ZALRIRO.UI;

@@ -1,4 +1,3 @@
-using ZALRIRO.UI.Sources.UI.Helpers;
 using ZALRIRO.UI.Sources.UI.Core;
 using Oblenia.Wording;
 using System.ComponentModel;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Melvinor.UI;
-using Melvinor.Lib.UI;
 
 namespace ZALRIRO.UI
 {

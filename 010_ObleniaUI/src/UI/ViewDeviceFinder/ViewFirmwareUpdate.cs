@@ -102,8 +102,8 @@ namespace ZALRIRO.UI
             bool isSL910 = _device.ProductName.StartsWith("SL910");
             if (isSL910)
             {
-                string[] versionParts = _device.FirmwareVersion.Split('.');
-                int subVersion = Int32.Parse(versionParts[1]);
+                string[] versionParts = (_device.FirmwareVersion ?? "").Split('.');
+                int subVersion; Int32.TryParse(versionParts.Length > 1 ? versionParts[1] : null, out subVersion);
                 if (subVersion > 50 && subVersion < 70)
                 {
                     shouldShowLl = true;

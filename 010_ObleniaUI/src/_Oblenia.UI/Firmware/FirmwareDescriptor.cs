@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Melvinor.Data.Products;
+using static Melvinor.Data.Products;
 using Melvinor.Diagnostics;
 using System.IO;
 

@@ -4,7 +4,6 @@ using System.Net;
 using System.IO;
 using System.IO.Compression;
 using System.Threading;
-using Melvinor.DataStructure;
 
 namespace Oblenia.Firmware
 {

@@ -81,13 +81,16 @@ namespace Melvinor.Protocols.AT
             }
         }
 
-        /// <summary>"^SGST: 0"</summary>
+        /// <summary>"^SGST: 0" or "^SGST: 0,0": state, interface</summary>
         public class Connection : ResponseParser
         {
             public override object Parse(string response)
             {
                 ConnectionInterface ci = new ConnectionInterface();
-                ci.State = (ConnectionInterface.StateEnum)int.Parse(Fields(response)[0]);
+                string[] f = Fields(response);
+                ci.State = (ConnectionInterface.StateEnum)int.Parse(f[0]);
+                if (f.Length > 1)
+                    ci.Interface = (ConnectionInterface.InterfaceEnum)int.Parse(f[1]);
                 return ci;
             }
         }

@@ -15,7 +15,10 @@ namespace Melvinor.Protocols.AT.Struct
         }
     }
 
-    /// <summary>State of the handset's link to its base (AT^SGST); anything but NotConnected is emergency mode.</summary>
+    /// <summary>
+    /// State of the handset's link to its base (AT^SGST); anything but NotConnected is emergency mode. Interface: the
+    /// link the handset is reached over (a second field; USB when it does not say).
+    /// </summary>
     public class ConnectionInterface
     {
         public enum StateEnum
@@ -24,7 +27,15 @@ namespace Melvinor.Protocols.AT.Struct
             EmergencyMode = 1
         }
 
+        public enum InterfaceEnum
+        {
+            USB_UART = 0,
+            Bluetooth = 1,
+            Network = 2
+        }
+
         public StateEnum State;
+        public InterfaceEnum Interface;
     }
 
     /// <summary>The handset's media folders with their size limit and file types (AT^HSMM?).</summary>

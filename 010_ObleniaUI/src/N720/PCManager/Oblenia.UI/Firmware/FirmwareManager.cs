@@ -59,7 +59,7 @@ namespace Oblenia.Firmware
         if (_pathFirmware == null)
         {
           string product = ((AssemblyProductAttribute)Attribute.GetCustomAttribute(Assembly.GetEntryAssembly(), typeof(AssemblyProductAttribute))).Product;
-          _pathFirmware = String.Format("{1}{0}{2}{0}{3}{0}", Path.DirectorySeparatorChar, System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), product, "Firmware");
+          _pathFirmware = String.Format("{1}{0}{2}{0}{3}{0}", Path.DirectorySeparatorChar, System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), product, "Firmware");
           if (!Directory.Exists(_pathFirmware))
           {
             Directory.CreateDirectory(_pathFirmware);
