@@ -559,7 +559,7 @@ namespace ZALRIRO.UI
         private static Logger log = new Logger("HW");
         private static Thread _thInternetAccess;
         private static bool _internetAccess = false;
-        private static string _urlInternetAccess = "http://www.vendor.example/";
+        private static string _urlInternetAccess = new Uri(new Uri(SettingsSupport.SoftwareUrl), "/").AbsoluteUri; // the vendor's server, after the setting PCSW_VER_URL
 
         public static void Init()
         {
