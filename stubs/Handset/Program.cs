@@ -364,7 +364,8 @@ namespace HandsetStandIn
                     byte[] h = Unhex(arg);
                     _fwHeader = Encoding.ASCII.GetString(h, 4, (h[2] | h[3] << 8) - 4).Split(';');
                     _fw.SetLength(0);
-                    bool newer = _fwHeader[0] == St["product"] && string.CompareOrdinal(_fwHeader[1], St["firmware"]) > 0;
+                    // in emergency mode it takes any firmware of its product
+                    bool newer = _fwHeader[0] == St["product"] && (string.CompareOrdinal(_fwHeader[1], St["firmware"]) > 0 || St["connection"] == "1");
                     return Value("^SFWH: transfer_header," + (newer ? _fwHeader[2] : "0"));
                 case "AT^SFWD=":
                     byte[] b = Unhex(arg);

@@ -85,7 +85,7 @@ namespace Melvinor.Devices
         #region Data
 
         private static Logger log = new Logger("FW-UPD");
-        public const int HeaderSize = 512;
+        private const int HeaderSize = 512;
         private const int BlockSize = 512;
         private const int PollPeriod = 500;
 
