@@ -19,7 +19,7 @@ namespace QuickSync.Tests
             return port;
         }
 
-        private static void Send(NetworkStream stream, TspPacket packet)
+        internal static void Send(NetworkStream stream, TspPacket packet)
         {
             var body = new MemoryStream();
             ProtoBuf.Serializer.Serialize(body, packet);
@@ -27,7 +27,7 @@ namespace QuickSync.Tests
             stream.Write(body.ToArray(), 0, (int)body.Length);
         }
 
-        private static TspPacket Receive(NetworkStream stream)
+        internal static TspPacket Receive(NetworkStream stream)
         {
             var reader = new BinaryReader(stream);
             int len = reader.ReadInt32();

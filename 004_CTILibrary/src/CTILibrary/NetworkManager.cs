@@ -325,7 +325,7 @@ namespace Melvinor.ComputerTelephonyIntegration
 
                 return true;
             }
-            catch (InvalidOperationException)
+            catch (Exception)
             {
                 byte[] unknownRead = new byte[2048];
                 stream.Position = 0;

@@ -12,6 +12,7 @@ namespace Melvinor.ComputerTelephonyIntegration
         CmdDialMethod = 1,
 
         CmdNumber = 2,
+        Number = CmdNumber,
     }
 
     public enum NotifParamName : int
@@ -29,6 +30,7 @@ namespace Melvinor.ComputerTelephonyIntegration
         CmdDial = 1,
 
         CmdHangUp = 2,
+        Dial = CmdDial, HangUp = CmdHangUp,
     }
 
     public enum NotifName : int

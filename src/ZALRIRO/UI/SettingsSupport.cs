@@ -82,6 +82,38 @@ namespace ZALRIRO.UI
 
         #endregion
 
+        #region area codes
+
+        /// <summary>The dialing rules the user set: the program's own area codes, or Windows' dialing rules.</summary>
+        public static InternalDB.ConversionNumbers.AreaCodesConf CreateAreaCodesConf()
+        {
+            InternalDB.ConversionNumbers.AreaCodesConf acc = new InternalDB.ConversionNumbers.AreaCodesConf();
+            acc.UseWindowsDialingRules = !Settings.Default.AreaCodesUseObleniaSettings;
+            acc.InternationalAccessCode = Settings.Default.AreaCodesInternationalAccessCode;
+            acc.CountryCode = Settings.Default.AreaCodesCountryCode;
+            acc.LocalAccessCode = Settings.Default.AreaCodesLocalAccessCode;
+            acc.AreaCode = Settings.Default.AreaCodesAreaCode;
+            acc.RemoveCountryCode = Settings.Default.AreaCodesRemoveCountryCode;
+            acc.RemoveAreaCode = Settings.Default.AreaCodesRemoveAreaCode;
+            return acc;
+        }
+
+        public static InternalDB.ConversionNumbers.WRONG_AC ValidateAreaCodesConf()
+        {
+            return CreateAreaCodesConf().Validate();
+        }
+
+        /// <summary>"[00 - 49][0 - 89]": international access and country code, local access and area code.</summary>
+        public static string FormatHumanReadableAreaCodes()
+        {
+            if (!Settings.Default.AreaCodesUseObleniaSettings)
+                return Oblenia.Wording.CommonWording.UI_F_SET_AC_DIALING_RULES;
+            return string.Format("[{0} - {1}][{2} - {3}]", Settings.Default.AreaCodesInternationalAccessCode, Settings.Default.AreaCodesCountryCode,
+                Settings.Default.AreaCodesLocalAccessCode, Settings.Default.AreaCodesAreaCode);
+        }
+
+        #endregion
+
         #region keeping the stored settings usable
 
         /// <summary>On the first run of a new version, takes over the settings the previous version stored.</summary>

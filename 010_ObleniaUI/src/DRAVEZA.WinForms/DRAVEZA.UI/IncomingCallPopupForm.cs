@@ -8,7 +8,6 @@ using System.Diagnostics;
 using Oblenia.Wording;
 using System.ComponentModel;
 using System.Collections.Generic;
-using Oblenia.Wording.Property;
 using InternalDB.Interfaces;
 using ZALRIRO.UI.Properties;
 

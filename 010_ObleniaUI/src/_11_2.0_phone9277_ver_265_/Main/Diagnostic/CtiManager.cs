@@ -6,7 +6,6 @@ using Melvinor.Devices;
 using Melvinor.Threading;
 using Melvinor.ComputerTelephonyIntegration;
 using InternalDB;
-using Microsoft.PInvoke;
 using ZALRIRO.UI;
 
 namespace Oblenia.Middleware
@@ -140,7 +139,7 @@ namespace Oblenia.Middleware
 
             if (Current == null)
             {
-                new IncomingCallInfo(State.Busy);
+                Current = new IncomingCallInfo(State.Busy);
 
                 ThreadUtils.Rise(this, NtIncomingCallInfoChanged, this,
                     new IncomingCallInfoChangedEventArgs(Current));
@@ -271,12 +270,12 @@ namespace Oblenia.Middleware
             }
         }
     }
-    class Starface
+    partial class Starface
     {
         static Melvinor.Diagnostics.Logger log =
             new Melvinor.Diagnostics.Logger("Starface");
 
-public class Detector{
+public partial class Detector{
 private const string StarfacePipe = @"starface.winclient";
 private const string StarfaceProc = @"STARFACE-WinClient.exe";
 
@@ -573,12 +572,12 @@ public Detector()
                 {
                     _tspServer.SendCallDroppedNotification();
                     _tspServer.SendLineIdleNotification();
-                    ThreadUtils.Dispose<TspServer>(ref _tspServer);
                 }
             }
             catch (Exception)
             {
             }
+            ThreadUtils.Dispose<TspServer>(ref _tspServer);
             ThreadUtils.Dispose<System.Threading.Mutex>(ref _mutexCurrentPort);
         }
 

@@ -31,6 +31,7 @@ namespace ZALRIRO.UI {
 			_icons[BatteryState.StateEnum.Battery].Add ( ALMOST_COMPLETLY_DISCHARGERD, Resources.status_battery_03 );
 			_icons[BatteryState.StateEnum.Battery].Add ( PARTIALLY_DISCHARGED, Resources.status_battery_02 );
 			_icons[BatteryState.StateEnum.Battery].Add ( FULLY_CHARGED, Resources.status_battery_01 );
+			_icons.Add ( BatteryState.StateEnum.Discharging, _icons[BatteryState.StateEnum.Battery] );
 
 			_icons.Add ( BatteryState.StateEnum.Charging, new Dictionary<int, Image> () );
 			_icons[BatteryState.StateEnum.Charging].Add ( COMPLETLY_DISCHARGERD, Resources.status_batterycharge_01 );
