@@ -16,6 +16,8 @@ namespace Melvinor.Contacts
     {
         Authorized,
         Unauthorized,
-        InternetNotAvailable
+        InternetNotAvailable,
+        Error = InternetNotAvailable,
+        Unloaded = Unauthorized
     }
 }

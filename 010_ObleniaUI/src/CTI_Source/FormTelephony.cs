@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using ZALRIRO.Structs;
 using InternalDB.Interfaces;
-using ZALRIRO.Contacts;
-using Melvinor.Lib.NamedPipes;
 using Melvinor.Threading;
-using VComponents2;
-using ZALRIRO.Api;
 using Oblenia.Wording;
 
 namespace ZALRIRO.UI

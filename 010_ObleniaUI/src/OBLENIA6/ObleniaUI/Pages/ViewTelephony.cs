@@ -17,8 +17,8 @@ using Oblenia.Middleware.Contacts;
 using Melvinor.Contacts;
 using Newtonsoft.Json;
 using Oblenia.Middleware;
-using Oblenia.Middleware.Starface;
-using Melvinor.Data.Format.Versit;
+using static Oblenia.Middleware.Starface;
+using static Melvinor.Data.Format.Versit;
 
 namespace ZALRIRO.UI
 {

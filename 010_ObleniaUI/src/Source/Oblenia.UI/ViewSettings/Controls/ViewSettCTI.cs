@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Melvinor.UI;
-using Oblenia.TspServer;
 using ZALRIRO.UI.Properties;
 
 namespace ZALRIRO.UI

@@ -140,7 +140,7 @@ namespace ZALRIRO.UI.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool AreaCodesDisclaimerDoNotShowAgain {
             get {
                 return ((bool)(this["AreaCodesDisclaimerDoNotShowAgain"]));
