@@ -6,7 +6,8 @@
 // --port 0 takes a free port; the first line printed is "LISTENING <port>". --discovery answers the program's network
 // discovery datagrams on 127.0.0.1:PORT with "serial;product;port" (0 takes a free port, printed as "DISCOVERY <port>"). Every command it gets is printed
 // ("AT> ...", "OBEX> ..."). DIR holds settings.txt (serial, product, firmware, firmwareUrl, pin, ...; written with
-// defaults when missing), the media folders under files/ and the phonebook as vCards under pb/. Lines typed on standard
+// defaults when missing), the media folders under files/, the phonebook as vCards under pb/ and the memory image (handset
+// image) dump.bin, made from the rest when missing. Lines typed on standard
 // input: "ring NUMBER [NAME]" sends RING, +CLIP and +CNIP to the connected programs, "hangup" sends NO CARRIER,
 // "quit" ends it; --ring sends a call every 5 seconds.
 using System;
@@ -439,7 +440,8 @@ namespace HandsetStandIn
                     Respond(0xA0, null, Hd(0x4C, new byte[] { 0x32, 4 }.Concat(Int(v)).ToArray()));
                     return;
                 }
-                byte[] data = type == "x-obex/folder-listing" ? Listing() : name != null && name.StartsWith("telecom/") ? Phonebook(name) : ReadFile(name);
+                byte[] data = type == "x-obex/folder-listing" ? Listing() : type == "x-melvinor/memory-dump" ? Dump()
+                    : name != null && name.StartsWith("telecom/") ? Phonebook(name) : ReadFile(name);
                 if (data == null)
                 {
                     Respond(0xC4, null);
@@ -562,6 +564,16 @@ namespace HandsetStandIn
                     Esc(f.Name), f.Length, f.LastWriteTime);
             sb.Append("</folder-listing>\r\n");
             return Encoding.UTF8.GetBytes(sb.ToString());
+        }
+
+        /// <summary>The memory image: DIR/dump.bin, made from the state (settings, files, phonebook) when missing.</summary>
+        private static byte[] Dump()
+        {
+            string fn = Path.Combine(St.Dir, "dump.bin");
+            if (!File.Exists(fn))
+                File.WriteAllBytes(fn, Directory.GetFiles(St.Dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
+                    .SelectMany(File.ReadAllBytes).ToArray());
+            return File.ReadAllBytes(fn);
         }
 
         private static string Esc(string s)

@@ -66,6 +66,19 @@ namespace QuickSync.Tests
         }
 
         [Fact]
+        public void PictureEditorPanelRendersForTheTargetItWasSetUpFor()
+        {
+            using (var panel = new Melvinor.UI.PictureEditorPanel())
+            {
+                panel.Picture = new Bitmap(400, 300);
+                panel.SelectPictureResolution(new Size(128, 96), new Size(240, 320), Melvinor.UI.PictureEditorPanel.Target.ScreenSaver);
+                Assert.Equal(new Size(240, 320), panel.GetResultAsImage().Size);
+                panel.SelectPictureResolution(new Size(128, 96), new Size(240, 320), Melvinor.UI.PictureEditorPanel.Target.ClipPicture);
+                Assert.Equal(new Size(128, 96), panel.GetResultAsImage().Size);
+            }
+        }
+
+        [Fact]
         public void RingtoneEditorRefusesAFileThatIsNoSound()
         {
             string fn = Path.GetTempFileName();

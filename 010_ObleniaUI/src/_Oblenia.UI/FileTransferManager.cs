@@ -1,19 +1,14 @@
 using System;
-using Melvinor.UI.Resources.Setting.Enums;
 using ZALRIRO.UI.Properties;
-using WordingUI = Melvinor.UI.MyResources.Resources;
 
-using ZALRIRO.UI.SettingsSupport;
+using static ZALRIRO.UI.SettingsSupport;
 using Melvinor.Protocols.Obex.Druid;
 using Melvinor.UI;
 using Melvinor.Exceptions;
 using System.IO;
-using Melvinor.UI.Setting;
-using Melvinor.Contacts.Field;
-using Melvinor.Exceptions.ProtocolAndLogic;
 using Melvinor.Contacts;
-using Melvinor.Data.Products;
-using Melvinor.Data.Products.Multimedia;
+using static Melvinor.Data.Products;
+using Melvinor.Devices;
 namespace Oblenia.Middleware
 {
     public class FileTransferManager
@@ -160,7 +155,7 @@ namespace Oblenia.Middleware
            
             contentFetchResult.ContentBytes = content;
 
-            if (contentFetchResult.Result == ContentFetchResult.UnknownError)
+            if (contentFetchResult.Result == ContentFetchResult.Unknown)
                 contentFetchResult.Result = ContentFetchResult.AllOk;
 
             return contentFetchResult;
@@ -183,7 +178,7 @@ namespace Oblenia.Middleware
                     if (Settings.Default.PictureResizeMode == PictureResizeModeEnum.ResizeEdit.ToString())
                     {
                         content = FileConvert.GetEditedDataFromImage(
-                            fileOnPC.FullName, deviceCaps, PictureEditorPanel.Target.Screensaver, imgFormat, null);
+                            fileOnPC.FullName, deviceCaps, PictureEditorPanel.Target.ScreenSaver, imgFormat, null);
                     }
                     else
                     {
@@ -199,7 +194,7 @@ namespace Oblenia.Middleware
                 hsExtension = imgFormat.GetFileExtension();
             }
 
-            if (contentFetchResult.Result == ContentFetchResult.UnknownError)
+            if (contentFetchResult.Result == ContentFetchResult.Unknown)
                 contentFetchResult.Result = ContentFetchResult.AllOk;
 
             contentFetchResult.ContentBytes = content;
@@ -223,7 +218,7 @@ namespace Oblenia.Middleware
                     if (Settings.Default.PictureResizeMode == PictureResizeModeEnum.ResizeEdit.ToString())
                     {
                         content = FileConvert.GetEditedDataFromImage(
-                            fileOnPC.FullName, deviceCaps, PictureEditorPanel.Target.Clip, imgFormat, null);
+                            fileOnPC.FullName, deviceCaps, PictureEditorPanel.Target.ClipPicture, imgFormat, null);
                     }
                     else
                     {
@@ -239,7 +234,7 @@ namespace Oblenia.Middleware
                 hsExtension = imgFormat.GetFileExtension();
             }
 
-            if (contentFetchResult.Result == ContentFetchResult.UnknownError)
+            if (contentFetchResult.Result == ContentFetchResult.Unknown)
                 contentFetchResult.Result = ContentFetchResult.AllOk;
 
             contentFetchResult.ContentBytes = content;

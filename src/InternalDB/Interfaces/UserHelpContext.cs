@@ -120,14 +120,6 @@ namespace InternalDB.Interfaces
         TryOneOf_1303_1804,
         TryOneOf_1732_2204,
         TryOneOf_2411_2204,
-        BASE_NEW_AUDIOFILE_FAIL,
-        CONTACT_NEW_AUDIOFILE_ALREADYEXISTS,
-        CONTACT_NEW_AUDIOFILE_CORRUPT,
-        CONTACT_NEW_AUDIOFILE_INTERNAL,
-        CONTACT_NEW_AUDIOFILE_INVALID,
-        CONTACT_NEW_AUDIOFILE_MISSING,
-        CONTACT_NEW_AUDIOFILE_READFAIL,
-        CONTACT_NEW_AUDIOFILE_TOOLARGE,
 
         #endregion
 
@@ -146,7 +138,20 @@ namespace InternalDB.Interfaces
         UserNotEnoughSpaceOnHandset,
         HSStoreFailed = UserNotEnoughSpaceOnHandset,
         UserClipProblem,
-        BigPhoto = UserClipProblem
+        BigPhoto = UserClipProblem,
+
+        #endregion
+
+        #region file transfer: the errors of FileTransferException are the media editor's hints (UserHints)
+
+        BASE_NEW_AUDIOFILE_FAIL = FILEOP_ERROR,
+        CONTACT_NEW_AUDIOFILE_ALREADYEXISTS = FILEOP_ERROR_FILE_ALREADY_EXISTS,
+        CONTACT_NEW_AUDIOFILE_CORRUPT = FILEOP_ERROR_UNKNOWN_FILE_FORMAT,
+        CONTACT_NEW_AUDIOFILE_INTERNAL = FILEOP_ERROR_INTERNAL,
+        CONTACT_NEW_AUDIOFILE_INVALID = FILEOP_ERROR_FILE_NOT_SUPPORTED,
+        CONTACT_NEW_AUDIOFILE_MISSING = FILEOP_ERROR_CANNOT_READ_FILE,
+        CONTACT_NEW_AUDIOFILE_READFAIL = FILEOP_ERROR_CANNOT_READ_FILE,
+        CONTACT_NEW_AUDIOFILE_TOOLARGE = FILEOP_ERROR_CANNOT_CONVERT
 
         #endregion
     }

@@ -22,6 +22,7 @@ namespace Melvinor.Devices
     public class FileSystem
     {
         private const string FolderListing = "x-obex/folder-listing";
+        private const string MemoryDump = "x-melvinor/memory-dump";
         private const byte TagMemory = 0x32;
         private const byte TagId = 0x01;
         private const byte MemoryTotal = 0x01;
@@ -101,6 +102,14 @@ namespace Melvinor.Devices
         public int GetTotalSpace()
         {
             return GetMemory(MemoryTotal);
+        }
+
+        /// <summary>The handset's memory image (handset image), where Caps.GetFeatureDump() tells it gives one.</summary>
+        public byte[] GetDump(ObexClient.ProgressHandler progress, object param)
+        {
+            ObexClient obex = _driver.Obex;
+            obex.SetPath(null);
+            return obex.Get(null, MemoryDump, null, progress, param, null);
         }
 
         private int GetMemory(byte which)

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -221,6 +222,30 @@ namespace Melvinor.UI
                 return;
             Point p = _pnFooter.PointToScreen(e.Location);
             Size = new Size(_sizeOrigin.Width + p.X - _sizeStart.X, _sizeOrigin.Height + p.Y - _sizeStart.Y);
+        }
+
+        #endregion
+
+        #region window placement
+
+        /// <summary>A point as Point.ToString writes it, "{X=10,Y=20}".</summary>
+        protected static Point PointFromString(string s)
+        {
+            int[] v = NumbersOf(s);
+            return new Point(v[0], v[1]);
+        }
+
+        /// <summary>A size as Size.ToString writes it, "{Width=739, Height=479}".</summary>
+        protected static Size SizeFromString(string s)
+        {
+            int[] v = NumbersOf(s);
+            return new Size(v[0], v[1]);
+        }
+
+        private static int[] NumbersOf(string s)
+        {
+            MatchCollection m = Regex.Matches(s, @"-?\d+");
+            return new int[] { int.Parse(m[0].Value), int.Parse(m[1].Value) };
         }
 
         #endregion

@@ -624,6 +624,7 @@ namespace InternalDB
             /// <summary>No extension. Max length: 15. Really: ".jpg" in CP</summary>
             NameFormat_15_3 = 2,
             longName = NameFormat_16_3, nm_cl = NameFormat_15_3,
+            MIME = NameFormat_16_3, Extension = NameFormat_15_3,
         }
 
         /// <summary>

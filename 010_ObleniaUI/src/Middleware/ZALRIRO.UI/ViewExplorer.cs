@@ -7,13 +7,14 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using Oblenia.Middleware;
-using InternalDB.Conversion;
-using Melvinor.Data.Products;
-using Melvinor.Devices.FileSystem;
+using static InternalDB.Conversion;
+using static Melvinor.Data.Products;
+using static Melvinor.Devices.FileSystem;
 using Melvinor.Devices;
 using Melvinor.UI;
 using InternalDB.Interfaces;
 using Melvinor.Protocols;
+using Melvinor.Protocols.Obex;
 using Melvinor.Protocols.Obex.Druid;
 using Melvinor.Diagnostics;
 using Melvinor.AudioProcessing;
@@ -1082,7 +1083,7 @@ namespace ZALRIRO.UI
                     fd = new ViewDeviceActions.FinishDesc(FinishResult.Error, UserHelpContext.TryOneOf_2411_2204);
                 }
 
-                if (h.FileSystem.ExistsFile(dest))
+                else if (h.FileSystem.ExistsFile(dest))
                 {
                     pv.Progress.OnMessage(operationCurrCount + " " + CommonWording.FUM_FILE_ALREADY_EXISTS, MessageType.Error, UserHelpContext.TryOneOf_1732_2204);
                     fd = new ViewDeviceActions.FinishDesc(FinishResult.Error, UserHelpContext.TryOneOf_1732_2204);

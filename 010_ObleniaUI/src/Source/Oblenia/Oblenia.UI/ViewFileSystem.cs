@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Xml;
 using Melvinor;
 using Melvinor.Devices;
-using Melvinor.Lib.UI;
 using Melvinor.UI;
 using InternalDB.Interfaces;
 

@@ -8,7 +8,6 @@ using ZALRIRO;
 using System.IO;
 using Melvinor.UI;
 using ZALRIRO.UI;
-using NoClient;
 
 namespace ZALRIRO.UI
 {

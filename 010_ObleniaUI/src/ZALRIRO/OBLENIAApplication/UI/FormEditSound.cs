@@ -8,7 +8,6 @@ using Oblenia.MediaEditor;
 using Oblenia.MediaEditor.UI;
 using ZALRIRO.UI;
 using Oblenia.Middleware;
-using NoClient;
 using System.IO;
 
 namespace ZALRIRO.UI

@@ -14,18 +14,21 @@ namespace Melvinor.Protocols.Obex.Druid
             Folder
         }
 
-        /// <summary>An entry as a folder listing gives it; kind, time and permissions are not kept.</summary>
+        /// <summary>An entry as a folder listing gives it; kind and time are not kept.</summary>
         public Entry(string name, Enum kind, long size, DateTime modified, string userPerm, string groupPerm, string fileId)
         {
             Name = name;
             Size = size;
             FileId = fileId;
+            IsReadOnly = !string.IsNullOrEmpty(userPerm) && userPerm.IndexOf('W') < 0;
         }
 
         public string Name { get; private set; }
         public long Size { get; private set; }
         /// <summary>The id the handset gave the file (its "id" attribute), the name where it gives none.</summary>
         public string FileId { get; private set; }
+        /// <summary>The user may not change or delete it (no "W" in its user permissions).</summary>
+        public bool IsReadOnly { get; private set; }
     }
 
     public class EntryCollection : List<Entry>
