@@ -9,7 +9,7 @@ namespace Microsoft.Shell32
     public static class FileInfo
     {
         /// <summary>A 16x16 folder: closed, or open with its front flap folded down.</summary>
-        public static Image GetSmallFolderIcon(bool open)
+        public static Image GetSmallFolderIcon(bool closed)
         {
             Bitmap bmp = new Bitmap(16, 16);
             using (Graphics g = Graphics.FromImage(bmp))
@@ -18,7 +18,7 @@ namespace Microsoft.Shell32
             {
                 g.FillRectangle(back, 1, 2, 6, 2);
                 g.FillRectangle(back, 1, 3, 14, 11);
-                if (open)
+                if (!closed)
                     g.FillPolygon(front, new Point[] { new Point(3, 7), new Point(16, 7), new Point(14, 14), new Point(1, 14) });
                 else
                     g.FillRectangle(front, 1, 5, 14, 9);

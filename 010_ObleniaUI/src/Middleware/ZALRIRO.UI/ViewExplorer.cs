@@ -375,7 +375,7 @@ namespace ZALRIRO.UI
                             buffer = ConvertionTemplates.Wrap733WithGRT2(buffer, entryName);
                         }
 
-                        string fullname = folder + "\\" + entryName;
+                        string fullname = Path.Combine(folder, entryName);
                         targetDownloadFilepath =  EnsureUniqueFileName(fullname);
 
                         FileInfo fi = new FileInfo(targetDownloadFilepath);
@@ -481,7 +481,7 @@ namespace ZALRIRO.UI
             while (File.Exists(m))
             {
                 i = i + 1;
-                m = Path.GetDirectoryName(proposedFullName) + "\\" +
+                m = Path.GetDirectoryName(proposedFullName) + Path.DirectorySeparatorChar +
                     Path.GetFileNameWithoutExtension(proposedFullName) + "("+i+")" +
                     Path.GetExtension(proposedFullName);
             }
