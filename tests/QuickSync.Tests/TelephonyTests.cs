@@ -84,6 +84,7 @@ namespace QuickSync.Tests
                 TspServerTests.Send(s, Command(CommandName.CmdDial, 1, "+49 89 1234567"));
                 Expect(s, 1, CommandName.CmdDial, NotifName.NotifCallEstablished, "+49 89 1234567");
                 hs.WaitFor(l => l == "AT> ATD0891234567");
+                Assert.True(SpinWait.SpinUntil(() => { lock (states) return states.Count > 0; }, 5000));
                 lock (states)
                     Assert.Equal(CtiManager.State.Busy, Assert.Single(states));
 
