@@ -9,7 +9,7 @@ using Melvinor.Diagnostics;
 using Melvinor.IO;
 using Melvinor.UI;
 using Melvinor.Data;
-using Melvinor.Data.Products;
+using static ZALRIRO.UI.Products;
 using Melvinor.Threading;
 
 using ZALRIRO.Structs;
@@ -95,7 +95,7 @@ namespace ZALRIRO.UI
 
 		public void RunSearch(bool useCacheIfAvailable)
 		{
-			RunSearch(useCacheIfAvailable, Melvinor.Data.Products.ConnectionInterface.ANY);
+			RunSearch(useCacheIfAvailable, ConnectionInterface.ANY);
 		}
 
 		public void RunSearch(bool useCacheIfAvailable, params ConnectionInterface[] ConnectionInterfaceFilter)

@@ -15,11 +15,19 @@ namespace Melvinor.IO
                 new XmlSerializer(typeof(T)).Serialize(gz, o);
         }
 
+        /// <summary>The object stored in the file; default (null) when there is none or it can't be read.</summary>
         public static T DeserializeFromFile<T>(string fn)
         {
-            using (FileStream fs = File.OpenRead(fn))
-            using (GZipStream gz = new GZipStream(fs, CompressionMode.Decompress))
-                return (T)new XmlSerializer(typeof(T)).Deserialize(gz);
+            try
+            {
+                using (FileStream fs = File.OpenRead(fn))
+                using (GZipStream gz = new GZipStream(fs, CompressionMode.Decompress))
+                    return (T)new XmlSerializer(typeof(T)).Deserialize(gz);
+            }
+            catch (System.Exception)
+            {
+                return default(T);
+            }
         }
     }
 }

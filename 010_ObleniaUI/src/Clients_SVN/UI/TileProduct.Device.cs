@@ -285,19 +285,19 @@ namespace ZALRIRO.UI
 				{
 					case "oblenia-sp":
 						if (Melvinor.IO.MelvinorVirtualPortEnumerator.IsMelvinorPort( addr.Address ) ) 
-							{AddIndIcon( Program.ImageCache["Media/Icons/icon_usb.png"], ConnectionTypeTip[ConnectionTypeIcon.USB] as string);}
+							{AddIndIcon( Program.ImageCache["Media/Icons/icon_usb.png"], TileProduct.ConnectionTypeTip[TileProduct.ConnectionTypeIcon.USB] as string);}
 						else
-							{AddIndIcon( Program.ImageCache["Media/Icons/icon_com.png"], ConnectionTypeTip[ConnectionTypeIcon.COM] as string);}
+							{AddIndIcon( Program.ImageCache["Media/Icons/icon_com.png"], TileProduct.ConnectionTypeTip[TileProduct.ConnectionTypeIcon.COM] as string);}
 						break;
 					case "oblenia-bt":
-						string tipTextBT = ConnectionTypeTip[ConnectionTypeIcon.BTH] as string;
+						string tipTextBT = TileProduct.ConnectionTypeTip[TileProduct.ConnectionTypeIcon.BTH] as string;
 						if (dd.LastConnectionState == ConnSt.RequireParing ) 
 							{AddIndIcon( Program.ImageCache["Media/Icons/icon_bth2.png"], tipTextBT + "\r\n" + CommonWording.UI_DW_DEVICE_REQPAIR);}
 						else
 							{AddIndIcon( Program.ImageCache["Media/Icons/icon_bth.png"], tipTextBT);}
 						break;
 					case "oblenia-ip":
-						string tipTextTCP = ConnectionTypeTip[ConnectionTypeIcon.TCP] as string;
+						string tipTextTCP = TileProduct.ConnectionTypeTip[TileProduct.ConnectionTypeIcon.TCP] as string;
 						if (dd.LastConnectionState == ConnSt.RequireAuth ) 
 							{AddIndIcon( Program.ImageCache["Media/Icons/icon_tcp2.png"], tipTextTCP + "\r\n" + CommonWording.UI_DW_DEVICE_REQAUTH);}
 						else

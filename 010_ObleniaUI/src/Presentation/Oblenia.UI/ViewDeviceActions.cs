@@ -15,10 +15,10 @@ using ZALRIRO.Structs;
 using Oblenia.Wording;
 using Oblenia.Middleware;
 using InternalDB.Interfaces;
-using InternalDB.Components;
 using Melvinor.Diagnostics;
 using Melvinor.Threading;
 using Melvinor.Protocols;
+using Melvinor.Protocols.Obex;
 using Melvinor.Data;
 using Melvinor.Devices;
 using Features = Melvinor.Data.Products.Features;
@@ -488,7 +488,7 @@ namespace ZALRIRO.UI
                 LastConnectionState = ConnSt.Success,
                 ProductName = "Desmond",
                 SerialNumber = "0123456789",
-                Url = "oblenia-bth://(00-11-22-33-44-55)",
+                Url = "oblenia-bt://(00-11-22-33-44-55)",
                 VoipName = "VoIP Desmond"
             };
         }

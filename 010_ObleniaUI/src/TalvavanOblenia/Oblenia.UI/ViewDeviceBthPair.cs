@@ -3,9 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ZALRIRO.Interface;
 using ZALRIRO.Structs;
-using ZALRIRO.Exceptions;
 
 using Oblenia.Middleware;
 

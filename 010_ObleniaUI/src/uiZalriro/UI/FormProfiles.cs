@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using Melvinor.Devices;
 using Melvinor.Threading;
 using Melvinor.UI;
-using Melvinor.Data.Products;
+using static Melvinor.Data.Products;
 using Oblenia.Middleware;
 using Oblenia.Wording;
 using ZALRIRO.Structs;

@@ -8,7 +8,6 @@ using Melvinor.IO;
 using Melvinor.Devices;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
-using Microsoft.PInvoke;
 using ZALRIRO.Structs;
 using Oblenia.Wording;
 using Newtonsoft.Json;

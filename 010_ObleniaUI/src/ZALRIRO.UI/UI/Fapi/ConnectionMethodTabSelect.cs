@@ -8,13 +8,10 @@ using System.ComponentModel;
 using System.IO.Ports;
 
 using Melvinor.Lib.UI;
-using Melvinor.Lib.Util;
 
 using Oblenia.Wording;
 
-using ZALRIRO.CTI;
-using ZALRIRO.OL;
-using Products;
+using static ZALRIRO.UI.Products;
 
 #endregion
 

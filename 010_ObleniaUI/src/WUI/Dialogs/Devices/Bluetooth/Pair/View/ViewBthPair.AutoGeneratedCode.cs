@@ -7,10 +7,8 @@ using System.Windows.Forms;
 
 using Melvinor.Diagnostics;
 using Oblenia.Wording;
-using Oblenia.UI;
 using Oblenia.Middleware;
 using ZALRIRO.Structs;
-using ZALRIRO.Util;
 
 namespace ZALRIRO.UI
 {

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using Oblenia.UI;
 using Oblenia.Wording;
 using ZALRIRO.Structs;
 
