@@ -12,6 +12,11 @@ namespace QuickSync.Tests
 {
     public class DeviceFinderTests
     {
+        public DeviceFinderTests()
+        {
+            DeviceTests.LoadProducts();
+        }
+
         [Fact]
         public void ManualTcpConnectMakesAProfile()
         {
