@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Melvinor.Devices;
 using Melvinor.Diagnostics;
-using Melvinor.Devices.FileSystem;
+using static Melvinor.Devices.FileSystem;
 using Melvinor.Protocols.Obex;
 using Melvinor.Protocols.Obex.Druid;
 using System.Text;
