@@ -18,6 +18,10 @@ namespace QuickSync.Tests
         public OutlookSources()
         {
             Microsoft.Office.Interop.Outlook.Application.DataFolder = Path.Combine(Folder, "outlook");
+            // a sub folder of Contacts for the sync test
+            Directory.CreateDirectory(Path.Combine(Folder, "outlook"));
+            File.WriteAllText(Path.Combine(Folder, "outlook", "outlook.json"),
+                "{\"EntryID\":\"CONTACTS\",\"Name\":\"Contacts\",\"Folders\":[{\"EntryID\":\"SYNC\",\"Name\":\"Sync\"}]}");
             WindowsContacts.ContactStore.Folder = Path.Combine(Folder, "contacts");
             Oblenia.Outlook.Program.RunApplicationAsync(null);
             Assert.True(Melvinor.Threading.ThreadUtils.BusyWait(

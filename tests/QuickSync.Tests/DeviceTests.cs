@@ -15,7 +15,7 @@ namespace QuickSync.Tests
 {
     public class DeviceTests
     {
-        private static void LoadProducts()
+        internal static void LoadProducts()
         {
             string fn = Path.Combine(HandsetStandIn.TestDir, "ProductsDefs.txt");
             Products.Initialize(new StringReader(File.ReadAllText(fn)));
