@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using InternalDB;
 using InternalDB.Interfaces;
 using Melvinor.Contacts;
@@ -9,6 +11,7 @@ using Melvinor.Devices;
 using OBLENIA.Synchronization;
 using Oblenia.Middleware.Contacts;
 using Xunit;
+using ZALRIRO.UI;
 using static Melvinor.Data.Format.Versit;
 
 namespace QuickSync.Tests
@@ -27,19 +30,33 @@ namespace QuickSync.Tests
             InternationalAccessCode = "00", CountryCode = "49", LocalAccessCode = "0", AreaCode = "89", RemoveCountryCode = true
         };
 
-        private static UserHelpContext Sync(Synchronizer sync, ConflictResolveType resolving, Handset h, string dataRoot)
+        private static SynchronizationParameters Parameters(ConflictResolveType resolving)
+        {
+            return new SynchronizationParameters(true, true, resolving, Munich);
+        }
+
+        private static OutlookContactManager PcManager()
         {
             var pc = new OutlookContactManager(OutlookSource);
             Assert.True(pc.SetCurrentFolderID(SyncFolder));
-            var hs = new HandsetContactManager(h, dataRoot, null);
+            return pc;
+        }
+
+        /// <summary>Starts a sync step with a progress receiver and waits for its successful end; gives its context.</summary>
+        private static UserHelpContext Run(Action<IProgressNotification> start)
+        {
             var done = new ManualResetEvent(false);
             FinishResult result = FinishResult.Unknown;
             UserHelpContext context = UserHelpContext.None;
-            sync.SynchronizeContacts(new SynchronizationParameters(true, true, resolving, Munich), pc, hs,
-                new ProgressNotificationDelegated(p => { }, (m, t, c) => { }, (r, c) => { result = r; context = c; done.Set(); }));
+            start(new ProgressNotificationDelegated(p => { }, (m, t, c) => { }, (r, c) => { result = r; context = c; done.Set(); }));
             Assert.True(done.WaitOne(60000));
             Assert.Equal(FinishResult.Success, result);
             return context;
+        }
+
+        private static UserHelpContext Sync(Synchronizer sync, ConflictResolveType resolving, Handset h, string dataRoot)
+        {
+            return Run(p => sync.SynchronizeContacts(Parameters(resolving), PcManager(), new HandsetContactManager(h, dataRoot, null), p));
         }
 
         /// <summary>The source serves one client at a time: each call has its own.</summary>
@@ -99,7 +116,7 @@ namespace QuickSync.Tests
                 Assert.Contains("1721001", onHs.Single(c => c.Surname == "Pcside").PhoneNumberCell.Replace(" ", ""));
                 Assert.Equal(onHs.Count, PcCards().Length);
 
-                // both sides edited: asked under manual resolving, the PC wins when the setting says so
+                // both sides edited: asked under manual resolving, written as chosen in the conflict view on the next run
                 vCard hanna = onHs.FindByLuid(hsLuid);
                 hanna.PhoneNumberHome = "089 2001";
                 h.PhoneBook.ModContact(hsLuid, hanna.ToString(caps.CharsetAsEncoding));
@@ -111,10 +128,74 @@ namespace QuickSync.Tests
                 Assert.Equal(hsLuid, conflict.HandsetID);
                 Assert.Contains("PhoneNumberHome", conflict.ConflictingFields);
                 Assert.Contains("2001", h.PhoneBook.GetAllContactsWithProgress(null).FindByLuid(hsLuid).PhoneNumberHome);
-
-                Assert.Equal(UserHelpContext.None, Sync(sync, ConflictResolveType.UsePC, h, dataRoot));
+                using (var form = new Form()) {
+                    var view = new ViewContactConflictResolving { Dock = DockStyle.Fill };
+                    form.Controls.Add(view);
+                    view.Initialize(sync.GetContactsForConflictResolving(), ViewContact.VisibleFieldsSet.ContactMultiFields);
+                    form.Show();
+                    // the right arrow key takes the PC's version for the selected (first) conflict
+                    Assert.NotNull(Ui.Find<ListView>(view)); Assert.NotNull(Ui.Find<Button>(view, "_btnSynchronize"));
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(Ui.Find<ListView>(view), new object[] { new KeyEventArgs(Keys.Right) });
+                    Ui.Find<Button>(view, "_btnSynchronize").PerformClick();
+                }
+                Assert.Equal(ConflictResolveType.UsePC, conflict.ConflictResolvePreference);
+                Assert.Equal(UserHelpContext.None, Sync(sync, ConflictResolveType.LetMeResolveConflict, h, dataRoot));
                 Assert.Contains("2002", h.PhoneBook.GetAllContactsWithProgress(null).FindByLuid(hsLuid).PhoneNumberHome);
-                Assert.Contains("2002", PcCard("Hsside").PhoneNumberHome);
+
+                // under automatic resolving the setting decides: here the handset wins
+                hanna = h.PhoneBook.GetAllContactsWithProgress(null).FindByLuid(hsLuid);
+                hanna.PhoneNumberHome = "089 2003";
+                h.PhoneBook.ModContact(hsLuid, hanna.ToString(caps.CharsetAsEncoding));
+                hanna = PcCard("Hsside");
+                hanna.PhoneNumberHome = "089 2004";
+                Pc("mod-contact\r\n" + hanna);
+                Assert.Equal(UserHelpContext.None, Sync(sync, ConflictResolveType.UseHS, h, dataRoot));
+                Assert.Contains("2003", PcCard("Hsside").PhoneNumberHome);
+                Assert.Contains("2003", h.PhoneBook.GetAllContactsWithProgress(null).FindByLuid(hsLuid).PhoneNumberHome);
+            }
+            Directory.Delete(dataRoot, true);
+        }
+
+        [Fact]
+        public void AdvancedSyncKeepsAnUntickedContactOffTheHandsetAndDeletesOneMarkedSo()
+        {
+            DeviceTests.LoadProducts();
+            string dataRoot = Path.Combine(Path.GetTempPath(), "qs-sync-" + Guid.NewGuid().ToString("N"));
+            using (var stand = new HandsetStandIn())
+            using (var h = new Handset(stand.Url))
+            using (var form = new Form())
+            {
+                Pc("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Unticked;Una\r\nTEL;CELL;N=1:+49 172 3000\r\nEND:VCARD\r\n");
+                Pc("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Ticked;Tim\r\nTEL;CELL;N=1:+49 172 3001\r\nEND:VCARD\r\n");
+                h.PhoneBook.PutContact(new vCard { Surname = "Dropped", FirstName = "Dora", PhoneNumberHome = "089 3002" }.ToString(h.PhoneBook.GetCaps().CharsetAsEncoding));
+                var sync = new Synchronizer(dataRoot, null);
+                var parameters = Parameters(ConflictResolveType.LetMeResolveConflict);
+                var pc = PcManager();
+                var hs = new HandsetContactManager(h, dataRoot, null);
+                Run(p => sync.SynchronizeContactsEx1o2(parameters, pc, hs, p));
+
+                var view = new ViewContactSynchPro { Dock = DockStyle.Fill };
+                form.Controls.Add(view);
+                view.Initalize(sync.GetMatchedContacts(), "Outlook", "Handset", ViewContact.VisibleFieldsSet.ContactMultiFields);
+                form.Show();
+                var list = Ui.Find<ListView>(view);
+                Assert.NotNull(list); Assert.NotNull(list.ContextMenuStrip); Assert.NotNull(list.ContextMenuStrip.Items["_miDeleteFromHs"]); Assert.NotNull(Ui.Find<Button>(view, "_btnSynchronize"));
+                Func<string, ListViewItem> item = name => list.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text.Contains(name));
+                item("Unticked").Checked = false;
+                item("Dropped").Selected = true;
+                list.ContextMenuStrip.Items["_miDeleteFromHs"].PerformClick();
+                bool synchronize = false;
+                view.NtSynchronize += delegate { synchronize = true; };
+                Ui.Find<Button>(view, "_btnSynchronize").PerformClick();
+                Assert.True(synchronize);
+                Run(p => sync.SynchronizeContactsEx2o2(parameters, PcManager(), new HandsetContactManager(h, dataRoot, hs), p));
+
+                vCardCollection onHs = h.PhoneBook.GetAllContactsWithProgress(null);
+                Assert.Contains(onHs, c => c.Surname == "Ticked");
+                Assert.DoesNotContain(onHs, c => c.Surname == "Unticked" || c.Surname == "Dropped");
+                Assert.Contains(PcCards(), c => c.Surname == "Unticked");
+                Assert.DoesNotContain(PcCards(), c => c.Surname == "Dropped");
             }
             Directory.Delete(dataRoot, true);
         }

@@ -16,6 +16,12 @@ namespace Melvinor.Contacts
     {
         Authorized,
         Unauthorized,
-        InternetNotAvailable
+        InternetNotAvailable,
+        Authenticated = Authorized,
+        Unauthenticated = Unauthorized,
+        NotValidated = Unauthorized,
+        Unloaded = Unauthorized,
+        Error = InternetNotAvailable,
+        NotConnected = InternetNotAvailable
     }
 }

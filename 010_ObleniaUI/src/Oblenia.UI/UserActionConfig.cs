@@ -4,7 +4,6 @@ using Melvinor.Data;
 using ZALRIRO;
 using Oblenia.Middleware;
 using Oblenia.Middleware.Contacts;
-using ZALRIRO.Utils;
 using InternalDB.Interfaces;
 
 namespace ZALRIRO.UI

@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
+using InternalDB;
+using InternalDB.Interfaces;
+using OBLENIA.Synchronization;
+using CommonWording = Oblenia.Wording.CommonWording;
 using ZALRIRO.UI.Properties;
 
 namespace ZALRIRO.UI
@@ -99,6 +104,74 @@ namespace ZALRIRO.UI
         {
             if (!Enum.IsDefined(typeof(PictureResizeModeEnum), Settings.Default.PictureResizeMode ?? ""))
                 Settings.Default.PictureResizeMode = PictureResizeModeEnum.ResizeEdit.ToString();
+            // the contact settings page binds the special date to the name ToString gives, which for a value with
+            // aliases ("AsAnniversary" = Anniversary) is the runtime's choice
+            Settings.Default.SpecialDateMapping = SpecialDateMapping.ToString();
+        }
+
+        #endregion
+
+        #region contact synchronisation
+
+        /// <summary>The parameters of a contact sync as the user set them.</summary>
+        public static SynchronizationParameters CreateSynchronizationParameters()
+        {
+            return new SynchronizationParameters(Settings.Default.AddNewPCContacts, Settings.Default.AddNewHSContacts,
+                (ConflictResolveType)Enum.Parse(typeof(ConflictResolveType), Settings.Default.ConflictResolving), CreateAreaCodesConf());
+        }
+
+        /// <summary>The choices of automatic conflict resolving, with their wording.</summary>
+        public static List<KeyValuePair<ConflictResolveType, string>> ConflictsResolveTypes()
+        {
+            return new List<KeyValuePair<ConflictResolveType, string>> {
+                new KeyValuePair<ConflictResolveType, string>(ConflictResolveType.UsePC, CommonWording.UI_TEXT_CONFRES_PCTOHS),
+                new KeyValuePair<ConflictResolveType, string>(ConflictResolveType.UseHS, CommonWording.UI_TEXT_CONFRES_HSTOPC),
+            };
+        }
+
+        /// <summary>Which PC date the handset's special date stands for; Anniversary for a value naming neither.</summary>
+        public static MapSpecialDate SpecialDateMapping
+        {
+            get
+            {
+                try {
+                    return (MapSpecialDate)Enum.Parse(typeof(MapSpecialDate), Settings.Default.SpecialDateMapping);
+                } catch (Exception) {
+                    return MapSpecialDate.Anniversary;
+                }
+            }
+        }
+
+        #endregion
+
+        #region area codes
+
+        /// <summary>The dialing rules the numbers are converted with (AreaCodes* settings).</summary>
+        public static ConversionNumbers.AreaCodesConf CreateAreaCodesConf()
+        {
+            return new ConversionNumbers.AreaCodesConf {
+                InternationalAccessCode = Settings.Default.AreaCodesInternationalAccessCode,
+                CountryCode = Settings.Default.AreaCodesCountryCode,
+                LocalAccessCode = Settings.Default.AreaCodesLocalAccessCode,
+                AreaCode = Settings.Default.AreaCodesAreaCode,
+                RemoveCountryCode = Settings.Default.AreaCodesRemoveCountryCode,
+                RemoveAreaCode = Settings.Default.AreaCodesRemoveAreaCode,
+                UseWindowsDialingRules = !Settings.Default.AreaCodesUseObleniaSettings
+            };
+        }
+
+        public static ConversionNumbers.WRONG_AC ValidateAreaCodesConf()
+        {
+            return CreateAreaCodesConf().Validate();
+        }
+
+        /// <summary>The dialing rules in short, e.g. "+49 (0) 89".</summary>
+        public static string FormatHumanReadableAreaCodes()
+        {
+            if (!Settings.Default.AreaCodesUseObleniaSettings)
+                return CommonWording.UI_F_SET_AC_SYSTEMRULES;
+            ConversionNumbers.AreaCodesConf acc = CreateAreaCodesConf();
+            return string.Format("+{0} ({1}) {2}", acc.CountryCode, acc.LocalAccessCode, acc.AreaCode);
         }
 
         #endregion

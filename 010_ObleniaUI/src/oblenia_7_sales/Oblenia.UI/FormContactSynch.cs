@@ -5,23 +5,16 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using OBLENIA.Synchronization;
-using ZALRIRO.UI.Configuration;
 using Melvinor.Collections;
-using Melvinor.Configuration;
 using Melvinor.Contacts;
-using Melvinor.Data.Products;
+using static Melvinor.Data.Products;
 using Melvinor.Devices;
-using Melvinor.FileTransferCoordinator;
 using Melvinor.Runtime;
-using Melvinor.Settings;
-using Melvinor.StorageTools.Dossier;
 using Melvinor.Threading;
-using Oblenia.Data;
 using Oblenia.Middleware.Contacts;
 using Oblenia.Wording;
 using InternalDB;
 using InternalDB.Interfaces;
-using LibVCard;
 
 namespace ZALRIRO.UI
 {

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using Melvinor.UI;
 using Oblenia.Wording;
 using InternalDB;
-using Melvinor.OBLENIA.AdvancedSync;
+using static Melvinor.OBLENIA.AdvancedSync;
 
 #endregion
 

@@ -21,6 +21,8 @@ namespace ZALRIRO.UI
             imagesResolving.Images.Add(Properties.Resources.ConflictResolving_Nowhere);
             imagesResolving.Images.Add(Properties.Resources.ConflictResolving_ToLeft);
             imagesResolving.Images.Add(Properties.Resources.ConflictResolving_ToRight);
+            // the arrow keys come as key codes (KEYS.LEFT, KEYS.RIGHT), not as characters
+            _lvContacts.KeyDown += (sender, e) => { if (e.KeyCode == Keys.Left || e.KeyCode == Keys.Right) listView_KeyPress(sender, new KeyPressEventArgs((char)e.KeyCode)); };
         }
 
         public void Initialize(InternalDB.ContactWithMetaDataCollection conflicts, ViewContact.VisibleFieldsSet visibleFieldsSet)
@@ -76,7 +78,7 @@ namespace ZALRIRO.UI
         {
             var affectedControl = e.AffectedControl;
 
-            if (affectedControl == contactPC || affectedControl.Parent == contactHS)
+            if (affectedControl == contactPC || affectedControl.Parent == contactPC)
             {
                 if ("PreferredSize".Equals(e.AffectedProperty))
                 {

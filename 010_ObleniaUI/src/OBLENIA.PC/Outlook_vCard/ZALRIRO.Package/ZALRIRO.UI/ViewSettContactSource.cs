@@ -3,10 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using Oblenia.Wording;
-using Oblenia.Core;
 using Oblenia.Middleware;
-using Oblenia.Middleware.FieldMapping;
-using Oblenia.Middleware.PhoneMapping;
 using InternalDB.Interfaces;
 using Oblenia.Middleware.Contacts;
 using Melvinor.Contacts;
@@ -14,7 +11,6 @@ using Melvinor.UI;
 using Melvinor.Runtime;
 using Melvinor.Threading;
 using Newtonsoft.Json.Linq;
-using Oblenia.TspServer;
 
 namespace ZALRIRO.UI
 {
