@@ -104,15 +104,14 @@ namespace QuickSync.Tests
             }
         }
         [Fact]
-        public void CloseServerOnTheControlPipeClosesTheSourcesUntilTheNextLaunch()
+        public void KillProviderClosesTheSourcesUntilTheNextLaunch()
         {
-            using (var control = new Melvinor.IO.NamedPipeStringClient("melvinor.gds.outlookcontrol"))
-                Assert.Equal("OK", control.Invoke("CloseServer"));
+            Oblenia.Middleware.Contacts.OutlookContactManager.KillProvider();
             Oblenia.Outlook.Program.WaitForFinish();
             using (var client = new RemoteStringClient("melvinor.gds.contactsource.outlook"))
                 Assert.StartsWith("ERROR", client.Invoke("get-status"));
 
-            Oblenia.Outlook.Program.RunApplicationAsync(null);
+            Oblenia.Middleware.Contacts.OutlookContactManager.LaunchProvider(true);
             using (var client = new RemoteStringClient("melvinor.gds.contactsource.outlook"))
                 Assert.Equal("OK", client.Invoke("get-status"));
         }
@@ -130,7 +129,7 @@ namespace QuickSync.Tests
             var bootstrapper = new ZALRIRO.UI.DependencyInjectionBootstrapper();
             bootstrapper.Run();
             try {
-                new SocketContactsServer(new Oblenia.GoogleContacts.GoogleContactsServer()).Run(true);
+                Oblenia.Middleware.Contacts.GoogleContactManager.LaunchProvider();
                 Oblenia.GoogleContacts.Authorization.AuthenticatedRequestHandler.Authorize("jane@example.com");
 
                 using (var client = new RemoteStringClient("melvinor.gds.contactsource.googlecontacts")) {

@@ -158,6 +158,15 @@ namespace QuickSync.Tests
         }
 
         [Fact]
+        public void CallerLookupFindsTheNameOfAStoredNumberThroughTheSource()
+        {
+            Pc("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Caller;Carla\r\nTEL;WORK;N=1:+49 89 4711 0815\r\nEND:VCARD\r\n");
+            var phoneBook = new PhoneBook(OutlookSource);
+            Assert.Equal("Carla", phoneBook.FindContactByPhone("08947110815", SyncFolder).FirstName);
+            Assert.Null(phoneBook.FindContactByPhone("08955556666", SyncFolder));
+        }
+
+        [Fact]
         public void AdvancedSyncKeepsAnUntickedContactOffTheHandsetAndDeletesOneMarkedSo()
         {
             DeviceTests.LoadProducts();
