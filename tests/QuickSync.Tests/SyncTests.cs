@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -153,6 +155,41 @@ namespace QuickSync.Tests
                 Assert.Equal(UserHelpContext.None, Sync(sync, ConflictResolveType.UseHS, h, dataRoot));
                 Assert.Contains("2003", PcCard("Hsside").PhoneNumberHome);
                 Assert.Contains("2003", h.PhoneBook.GetAllContactsWithProgress(null).FindByLuid(hsLuid).PhoneNumberHome);
+            }
+            Directory.Delete(dataRoot, true);
+        }
+
+        [Fact]
+        public void CallerPicturesReachTheHandsetScaledToItsClipSizeAndStoredOnceWhenShared()
+        {
+            DeviceTests.LoadProducts();
+            string dataRoot = Path.Combine(Path.GetTempPath(), "qs-sync-" + Guid.NewGuid().ToString("N"));
+            byte[] jpeg;
+            using (var bmp = new Bitmap(300, 200))
+            using (var ms = new MemoryStream()) {
+                using (Graphics g = Graphics.FromImage(bmp))
+                    g.Clear(Color.SteelBlue);
+                bmp.Save(ms, ImageFormat.Jpeg);
+                jpeg = ms.ToArray();
+            }
+            Pc("add-contact\r\n" + new vCard { Surname = "Pica", FirstName = "Pia", PhoneNumberCell1 = "+49 172 5000", Picture = jpeg });
+            Pc("add-contact\r\n" + new vCard { Surname = "Pico", FirstName = "Pio", PhoneNumberCell1 = "+49 172 5001", Picture = jpeg });
+            using (var stand = new HandsetStandIn("product=SL910H", "firmware=02.10"))
+            using (var h = new Handset(stand.Url))
+            {
+                var parameters = Parameters(ConflictResolveType.LetMeResolveConflict);
+                parameters.ClipPictureSync = true;
+                Run(p => new Synchronizer(dataRoot, null).SynchronizeContacts(parameters, PcManager(), new HandsetContactManager(h, dataRoot, null), p));
+
+                var cards = h.PhoneBook.GetAllContactsWithProgress(null).Where(c => c.Surname == "Pica" || c.Surname == "Pico").ToList();
+                Assert.Equal(2, cards.Count);
+                string fid = cards[0].PictureFileId;
+                Assert.False(string.IsNullOrEmpty(fid));
+                Assert.Equal(fid, cards[1].PictureFileId);
+                string clip = Assert.Single(Directory.GetFiles(Path.Combine(stand.StateDir, "files", "Clip Pictures")));
+                using (Image img = Image.FromFile(clip))
+                    Assert.Equal(new Size(128, 128), img.Size);
+                Assert.Equal(File.ReadAllBytes(clip), File.ReadAllBytes(Path.Combine(dataRoot, "cache", "clip", h.Caps.Serial.ToString(), fid + ".clip")));
             }
             Directory.Delete(dataRoot, true);
         }
