@@ -17,7 +17,11 @@ namespace Melvinor.Contacts
         Authorized,
         Unauthorized,
         InternetNotAvailable,
+        Authenticated = Authorized,
+        Unauthenticated = Unauthorized,
+        NotValidated = Unauthorized,
+        Unloaded = Unauthorized,
         Error = InternetNotAvailable,
-        Unloaded = Unauthorized
+        NotConnected = InternetNotAvailable
     }
 }

@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
+using InternalDB;
+using InternalDB.Interfaces;
+using OBLENIA.Synchronization;
+using CommonWording = Oblenia.Wording.CommonWording;
 using ZALRIRO.UI.Properties;
 
 namespace ZALRIRO.UI
@@ -131,6 +136,42 @@ namespace ZALRIRO.UI
         {
             if (!Enum.IsDefined(typeof(PictureResizeModeEnum), Settings.Default.PictureResizeMode ?? ""))
                 Settings.Default.PictureResizeMode = PictureResizeModeEnum.ResizeEdit.ToString();
+            // the contact settings page binds the special date to the name ToString gives, which for a value with
+            // aliases ("AsAnniversary" = Anniversary) is the runtime's choice
+            Settings.Default.SpecialDateMapping = SpecialDateMapping.ToString();
+        }
+
+        #endregion
+
+        #region contact synchronisation
+
+        /// <summary>The parameters of a contact sync as the user set them.</summary>
+        public static SynchronizationParameters CreateSynchronizationParameters()
+        {
+            return new SynchronizationParameters(Settings.Default.AddNewPCContacts, Settings.Default.AddNewHSContacts,
+                (ConflictResolveType)Enum.Parse(typeof(ConflictResolveType), Settings.Default.ConflictResolving), CreateAreaCodesConf());
+        }
+
+        /// <summary>The choices of automatic conflict resolving, with their wording.</summary>
+        public static List<KeyValuePair<ConflictResolveType, string>> ConflictsResolveTypes()
+        {
+            return new List<KeyValuePair<ConflictResolveType, string>> {
+                new KeyValuePair<ConflictResolveType, string>(ConflictResolveType.UsePC, CommonWording.UI_TEXT_CONFRES_PCTOHS),
+                new KeyValuePair<ConflictResolveType, string>(ConflictResolveType.UseHS, CommonWording.UI_TEXT_CONFRES_HSTOPC),
+            };
+        }
+
+        /// <summary>Which PC date the handset's special date stands for; Anniversary for a value naming neither.</summary>
+        public static MapSpecialDate SpecialDateMapping
+        {
+            get
+            {
+                try {
+                    return (MapSpecialDate)Enum.Parse(typeof(MapSpecialDate), Settings.Default.SpecialDateMapping);
+                } catch (Exception) {
+                    return MapSpecialDate.Anniversary;
+                }
+            }
         }
 
         #endregion
