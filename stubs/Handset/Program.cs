@@ -4,7 +4,7 @@
 //   mono Handset.exe --port N --state DIR [--ring NUMBER[,NAME]] [--discovery PORT]
 //
 // --port 0 takes a free port; the first line printed is "LISTENING <port>". --discovery answers the program's network
-// discovery datagrams on 127.0.0.1:PORT with "serial;product;port" (0 takes a free port, printed as "DISCOVERY <port>"). Every command it gets is printed
+// discovery datagrams on 127.0.0.1:PORT with "serial;product;port" (0 takes a free port, printed as "DISCOVERY <port>"). Each connection it takes prints "CONNECTED"; every command it gets is printed
 // ("AT> ...", "OBEX> ..."). DIR holds settings.txt (serial, product, firmware, firmwareUrl, interface, reboot, pin, ...; written with
 // defaults when missing), the media folders under files/, the phonebook as vCards under pb/ and the memory image (handset
 // image) dump.bin, made from the rest when missing. Lines typed on standard
@@ -94,6 +94,7 @@ namespace HandsetStandIn
             while (true)
             {
                 TcpClient c = listener.AcceptTcpClient();
+                Print("CONNECTED");
                 Session s = new Session(c.GetStream());
                 lock (Sessions) Sessions.Add(s);
                 new Thread(() =>

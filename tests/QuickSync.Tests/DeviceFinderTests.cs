@@ -89,7 +89,8 @@ namespace QuickSync.Tests
                     Environment.SetEnvironmentVariable("QUICKSYNC_SERIAL_PORTS", tty);
                     try
                     {
-                        Assert.True(SpinWait.SpinUntil(() => File.Exists(tty), 10000));
+                        hs.WaitFor(l => l == "CONNECTED"); // socat has set the terminal up
+                        Assert.True(File.Exists(tty));
                         DeviceCollection found = DeviceFinderUsb.FastGetUsbDevices();
                         Device d = Assert.Single(found);
                         Assert.Equal("USB5", d.SerialNumber);

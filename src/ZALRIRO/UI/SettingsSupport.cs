@@ -126,7 +126,13 @@ namespace ZALRIRO.UI
         {
             if (!Settings.Default.FirstRun)
                 return;
-            Settings.Default.Upgrade();
+            // Mono keeps no earlier version's settings (GetPreviousVersion is not implemented there), and its
+            // Upgrade would store every setting empty
+            try {
+                if (Settings.Default.GetPreviousVersion("FirstRun") != null)
+                    Settings.Default.Upgrade();
+            } catch (NotImplementedException) {
+            }
             Settings.Default.FirstRun = false;
             Settings.Default.Save();
         }
