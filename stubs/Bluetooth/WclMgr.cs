@@ -63,20 +63,26 @@ namespace Interop.WirelessCommunicationLibary
         public void Run(int timeout)
         {
             _stop = false;
+            BluetoothDeviceFoundHandler found = DeviceFound;
+            BluetoothDeviceSearchFinishedHandler finished = SearchFinished;
             foreach (KeyValuePair<string, string> kv in Devices)
             {
                 if (_stop)
                     break;
-                if (DeviceFound != null)
-                    DeviceFound(new Device(kv.Key, kv.Value));
+                if (found != null)
+                    found(new Device(kv.Key, kv.Value));
             }
-            if (SearchFinished != null)
-                SearchFinished();
+            if (finished != null)
+                finished();
         }
 
+        /// <summary>Ends the search; its listeners go with it, the next search is a first one again.</summary>
         public void Stop()
         {
             _stop = true;
+            DeviceFound = null;
+            SearchFinished = null;
+            FirstSearch = true;
         }
 
         private class Device : IBluetoothDevice

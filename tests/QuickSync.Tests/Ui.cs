@@ -41,13 +41,17 @@ namespace QuickSync.Tests
             return true;
         }
 
-        /// <summary>Once the modal dialog of type T is up, hands it to act (which closes it).</summary>
-        public static void WhenShown<T>(Action<T> act) where T : Form
+        /// <summary>
+        /// Once the modal dialog of type T is up, hands it to act (which closes it); onTop: only once it is the top
+        /// window, through its start (a window opened over it, such as a progress window, has gone).
+        /// </summary>
+        public static void WhenShown<T>(Action<T> act, bool onTop = false) where T : Form
         {
             EventHandler idle = null;
             idle = delegate
             {
-                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T dialog = onTop ? Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible) as T
+                    : Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
                 if (dialog == null)
                     return;
                 Application.Idle -= idle;

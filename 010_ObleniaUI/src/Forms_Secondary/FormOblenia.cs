@@ -10,7 +10,7 @@ namespace ZALRIRO.UI
     {
         private bool _bHelp = true;
         private bool _bSett = true;
-        private bool _bBack;
+        private bool _bBack = true;
 
         [ DefaultValue (true) ]
         public bool ShowTsbBack

@@ -27,7 +27,6 @@ namespace ZALRIRO.UI
             _device = device;
             InitializeComponent();
 
-            ShowTsbBack = true;
             _view.SetDevice(device);
             _view.NtDeviceNameChanged += delegate { Text = _device.FriendlyName; };
             Text = device.FriendlyName;
