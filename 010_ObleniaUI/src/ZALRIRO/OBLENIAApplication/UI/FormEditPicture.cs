@@ -91,7 +91,7 @@ namespace ZALRIRO.UI
         {
           Image imageLoad = null;
           imageLoad = new Bitmap(value);
-          var imageNew = new Bitmap(Math.Max(10, imageLoad.Width), Math.Max(10, imageLoad.Height), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+          var imageNew = new Bitmap(Math.Max(10, imageLoad.Width), Math.Max(10, imageLoad.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb); // libgdiplus cannot RotateFlip 24 bpp
           {
             using (Graphics g = Graphics.FromImage(imageNew))
             {
