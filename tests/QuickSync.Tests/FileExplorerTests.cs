@@ -102,6 +102,14 @@ namespace QuickSync.Tests
             return Ui.Find<ListView>(folder).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
         }
 
+        /// <summary>A tone as a WAV file in the PC's folder.</summary>
+        private string PcWave(string name, double seconds, int rate, int channels)
+        {
+            string wav = Path.Combine(_pc, name);
+            File.Move(AudioPipelineTests.MakeToneWav(seconds, rate, channels), wav);
+            return wav;
+        }
+
         private static string Sounds(HandsetStandIn hs, string name)
         {
             return Path.Combine(hs.StateDir, "files", "Sounds", name);
@@ -157,8 +165,7 @@ namespace QuickSync.Tests
         public void WaveUploadedToTheRingtonesIsStoredAsG722ThatDecodesTo16kHzMono()
         {
             AppSettings.Default.RealsoundManualEdit = false;
-            string wav = Path.Combine(_pc, "tune.wav");
-            File.Move(AudioPipelineTests.MakeToneWav(3, 44100, 2), wav);
+            string wav = PcWave("tune.wav", 3, 44100, 2);
             using (var hs = new HandsetStandIn())
             using (FormFileExplorer form = Explore(hs, FolderPath.Ringtones))
             {
@@ -318,6 +325,26 @@ namespace QuickSync.Tests
                     Assert.Equal(new Size(240, 320), jpeg.Size);
                     Assert.True(jpeg.GetPixel(120, 40).R > 200 && jpeg.GetPixel(120, 280).B > 200, "the left half is not on top");
                 }
+            }
+        }
+
+        [Fact]
+        public void RingtoneEditedOnUploadStoresItsSelection()
+        {
+            AppSettings.Default.RealsoundManualEdit = true;
+            string wav = PcWave("long.wav", 8, 22050, 1);
+            using (var hs = new HandsetStandIn())
+            using (FormFileExplorer form = Explore(hs, FolderPath.Ringtones))
+            {
+                Ui.WhenShown<FormEditSound>(editor =>
+                {
+                    ToolStrip tools = Ui.Find<ToolStrip>(editor, "_toolStrip");
+                    Assert.True(Ui.PumpUntil(() => tools.Enabled, 20000)); // loaded, its first 5 s selected
+                    tools.Items["_tsbSend"].PerformClick();
+                });
+                Job(() => form.StartFilesTransfer(new[] { wav }));
+
+                Assert.Equal(5 * 8000, new FileInfo(Sounds(hs, "long.722")).Length);
             }
         }
     }
