@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.IO.Pipes;
+using System.Linq;
 using System.Text;
 
 namespace AppModule.NamedPipes
@@ -100,10 +101,19 @@ namespace FuzzTec.NamedPipes20
 
         internal const int ACCEPTED = 1;
 
+        /// <summary>
+        /// Whether a server listens on the pipe. A socket file that a killed process left behind is no pipe (Windows
+        /// drops a pipe with its process); Linux lists the listening sockets in /proc/net/unix.
+        /// </summary>
         public static bool NamedPipeExists(string name)
         {
-            return File.Exists(Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + name));
+            string path = Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + name);
+            if (!File.Exists(path))
+                return false;
+            return !File.Exists(LISTENING) || File.ReadLines(LISTENING).Any(line => line.EndsWith(" " + path));
         }
+
+        private const string LISTENING = "/proc/net/unix";
     }
 
     public class NamedPipeServer : IDisposable

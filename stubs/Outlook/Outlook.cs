@@ -199,6 +199,7 @@ namespace Microsoft.Office.Interop.Outlook
         public DateTime Birthday { get; set; } = new DateTime(4501, 1, 1);
         public DateTime Anniversary { get; set; } = new DateTime(4501, 1, 1);
 
+        [JsonIgnore]
         public bool HasPicture
         {
             get { return PictureData != null; }
@@ -214,6 +215,7 @@ namespace Microsoft.Office.Interop.Outlook
             PictureData = null;
         }
 
+        [JsonIgnore]
         public Attachments Attachments
         {
             get { return new Attachments(this); }

@@ -7,7 +7,7 @@ namespace Melvinor.IO
 {
     /// <summary>
     /// The names of the files a pattern such as <c>C:\dir\*.txt</c> matches. In the pipe folder <c>\\.\pipe\</c> it
-    /// lists named pipes; Mono keeps them as sockets CoreFxPipe_&lt;name&gt; in the temp folder.
+    /// lists named pipes; Mono keeps them as sockets CoreFxPipe_&lt;name&gt; in the temp folder (those a server listens on).
     /// </summary>
     public class FilesEnumerator : IEnumerable<string>
     {
@@ -26,7 +26,10 @@ namespace Melvinor.IO
             if (_pattern.StartsWith(PIPE_FOLDER, StringComparison.OrdinalIgnoreCase)) {
                 string pattern = MONO_PIPE_PREFIX + _pattern.Substring(PIPE_FOLDER.Length);
                 foreach (string file in Directory.GetFiles(Path.GetTempPath(), pattern)) {
-                    yield return Path.GetFileName(file).Substring(MONO_PIPE_PREFIX.Length);
+                    string name = Path.GetFileName(file).Substring(MONO_PIPE_PREFIX.Length);
+                    if (FuzzTec.NamedPipes20.NamedPipeClient.NamedPipeExists(name)) {
+                        yield return name;
+                    }
                 }
             } else {
                 foreach (string file in Directory.GetFiles(Path.GetDirectoryName(_pattern), Path.GetFileName(_pattern))) {

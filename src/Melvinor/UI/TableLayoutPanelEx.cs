@@ -36,6 +36,8 @@ namespace Melvinor.UI
             {
                 int frame = Parent.Height - Parent.DisplayRectangle.Height;
                 int height = GetPreferredSize(new System.Drawing.Size(Width, 0)).Height + Margin.Vertical + frame;
+                // the parent's own auto-sizing would undo this on every layout pass, and the two never settle
+                Parent.AutoSize = false;
                 if (Parent.Height != height)
                     Parent.Height = height;
             }

@@ -14,7 +14,7 @@ namespace ZALRIRO.UI
     /// The contact sync page of a handset: the handset, its PC contact source, the area codes the numbers are
     /// converted with and the time of the last sync, with the Synchronize button and the links to the advanced sync
     /// and to the contact source and area code settings (NtSynchronize, NtSynchronizePro, NtContactsChangeRequest,
-    /// NtAreaCodesChangeRequest). The shown values are read again on Invalidate and when the form comes back to front.
+    /// NtAreaCodesChangeRequest). The shown values are read again on Invalidate and after each of these events.
     /// </summary>
     public class ViewContactSynch : UserControl
     {
@@ -109,15 +109,19 @@ namespace ZALRIRO.UI
             _lblSynchronizePro.Text = CommonWording.UI_AS_DESC;
             _toolTip.SetToolTip(_lnkSource, CommonWording.UI_G_CLICK2CHANGE_TT);
             _toolTip.SetToolTip(_lnkAreaCodes, CommonWording.UI_G_CLICK2CHANGE_TT);
-
-            Form form = FindForm();
-            if (form != null) {
-                form.Activated += delegate { RefreshInfo(); };
-            }
             RefreshInfo();
         }
 
         #endregion
+
+        /// <summary>Raises the event, then shows the values anew: its handler synchronized or changed the settings.</summary>
+        private void Raise(EventHandler handler)
+        {
+            handler(this, EventArgs.Empty);
+            if (!IsDisposed) {
+                RefreshInfo();
+            }
+        }
 
         private void RefreshInfo()
         {
@@ -192,9 +196,9 @@ namespace ZALRIRO.UI
                 l.Margin = new Padding(3, 3, 3, 6);
             }
             this._lnkSource.Text = "-/-";
-            this._lnkSource.LinkClicked += delegate { NtContactsChangeRequest(this, EventArgs.Empty); };
+            this._lnkSource.LinkClicked += delegate { Raise(NtContactsChangeRequest); };
             this._lnkAreaCodes.Text = "-/-";
-            this._lnkAreaCodes.LinkClicked += delegate { NtAreaCodesChangeRequest(this, EventArgs.Empty); };
+            this._lnkAreaCodes.LinkClicked += delegate { Raise(NtAreaCodesChangeRequest); };
             // 
             // _btnSynchronize
             // 
@@ -203,14 +207,14 @@ namespace ZALRIRO.UI
             this._btnSynchronize.Size = new Size(160, 30);
             this._btnSynchronize.Text = "?&Synchronize";
             this._btnSynchronize.UseVisualStyleBackColor = true;
-            this._btnSynchronize.Click += delegate { NtSynchronize(this, EventArgs.Empty); };
+            this._btnSynchronize.Click += delegate { Raise(NtSynchronize); };
             // 
             // _lnkSynchronizePro
             // 
             this._lnkSynchronizePro.AutoSize = true;
             this._lnkSynchronizePro.Name = "_lnkSynchronizePro";
             this._lnkSynchronizePro.Text = "?Advanced synchronization";
-            this._lnkSynchronizePro.LinkClicked += delegate { NtSynchronizePro(this, EventArgs.Empty); };
+            this._lnkSynchronizePro.LinkClicked += delegate { Raise(NtSynchronizePro); };
             // 
             // ViewContactSynch
             // 
