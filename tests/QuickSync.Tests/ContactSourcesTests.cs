@@ -111,6 +111,12 @@ namespace QuickSync.Tests
             using (var client = new RemoteStringClient("melvinor.gds.contactsource.outlook"))
                 Assert.StartsWith("ERROR", client.Invoke("get-status"));
 
+            // a pipe that a killed run left behind is no source, so the program's start launches the host again
+            string left = Path.Combine(Path.GetTempPath(), "CoreFxPipe_melvinor.gds.contactsource.killed");
+            File.WriteAllText(left, "");
+            Assert.False(ContactsSourceInfoCollection.Enumerate(false, false).ContainsPath("melvinor.gds.contactsource.killed"));
+            File.Delete(left);
+
             Oblenia.Middleware.Contacts.OutlookContactManager.LaunchProvider(true);
             using (var client = new RemoteStringClient("melvinor.gds.contactsource.outlook"))
                 Assert.Equal("OK", client.Invoke("get-status"));

@@ -62,7 +62,7 @@ namespace QuickSync.Tests
         }
 
         /// <summary>The source serves one client at a time: each call has its own.</summary>
-        private static string Pc(string command)
+        internal static string Pc(string command)
         {
             using (var client = new RemoteStringClient(OutlookSource)) {
                 client.Invoke("set-folder n=" + SyncFolder);
@@ -80,7 +80,7 @@ namespace QuickSync.Tests
             }
         }
 
-        private static vCard PcCard(string surname)
+        internal static vCard PcCard(string surname)
         {
             return PcCards().Single(c => c.Surname == surname);
         }

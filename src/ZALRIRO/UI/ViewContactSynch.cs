@@ -195,6 +195,7 @@ namespace ZALRIRO.UI
                 l.AutoSize = true;
                 l.Margin = new Padding(3, 3, 3, 6);
             }
+            this._lblLastSynchValue.Name = "_lblLastSynchValue";
             this._lnkSource.Text = "-/-";
             this._lnkSource.LinkClicked += delegate { Raise(NtContactsChangeRequest); };
             this._lnkAreaCodes.Text = "-/-";
