@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Melvinor.Devices;
+using Melvinor.Threading;
 using Oblenia.Firmware;
 using Oblenia.Middleware;
 using Xunit;
@@ -83,19 +85,72 @@ namespace QuickSync.Tests
         }
 
         [Fact]
-        public void BinaryWithWrongCrcIsRefused()
+        public void ManualUpdateRefusesABinaryWithAWrongCrcAndSendsAGoodOneOverTheSerialLink()
         {
             byte[] bad = WebStandIn.Firmware("SL400H", "02.60");
             bad[600] ^= 1;
             using (var web = new WebStandIn())
+            using (var hs = new HandsetStandIn("serial=USB7", "firmware=02.50", "reboot=300"))
+            using (var progress = new FormProgress(null, "update"))
+            using (var socat = Socat(hs))
+            {
+                web.Write("firmware/bad.bin", WebStandIn.Gzip(bad));
+                Environment.SetEnvironmentVariable("QUICKSYNC_SERIAL_PORTS", Path.Combine(hs.StateDir, "tty"));
+                ThreadUtils.SynchronizationContext = new WindowsFormsSynchronizationContext();
+                try
+                {
+                    progress.Show();
+                    var mgr = new FirmwareUpdateManager(web.Url("firmware/bad.bin"), false);
+                    Assert.Same(FirmwareUpdateException.ErrorCrcException, Assert.Throws<FirmwareUpdateException>(() => Update(mgr, progress)));
+                    Assert.Throws<TimeoutException>(() => hs.WaitFor(l => l.StartsWith("AT> AT^SFW"), 500)); // nothing sent
+
+                    mgr = new FirmwareUpdateManager(web.Url(Fw), false);
+                    Assert.True(Update(mgr, progress));
+                    Assert.Equal("02.60", mgr.FirmwareVersionAfterUpdate);
+                }
+                finally
+                {
+                    ThreadUtils.SynchronizationContext = null;
+                    Environment.SetEnvironmentVariable("QUICKSYNC_SERIAL_PORTS", null);
+                    socat.Kill();
+                }
+            }
+        }
+
+        /// <summary>The handset stand-in on a pseudo-terminal (tty in its state folder), as a USB handset is a serial port.</summary>
+        private static Process Socat(HandsetStandIn hs)
+        {
+            var p = Process.Start(new ProcessStartInfo("socat", "PTY,link=" + Path.Combine(hs.StateDir, "tty") + ",raw,echo=0 TCP:127.0.0.1:" + hs.Port) { UseShellExecute = false });
+            hs.WaitFor(l => l == "CONNECTED");
+            return p;
+        }
+
+        /// <summary>FirmwareUpdate on a worker, as FormFirmwareUpdate runs it, while the progress window's thread pumps.</summary>
+        private static bool Update(FirmwareUpdateManager mgr, FormProgress progress)
+        {
+            bool result = false;
+            Exception error = null;
+            var t = new Thread(() =>
+            {
+                try { result = mgr.FirmwareUpdate("USB7", progress.ProgressView, new ManualResetEvent(false)); }
+                catch (Exception ex) { error = ex; }
+            });
+            t.Start();
+            Assert.True(Ui.PumpUntil(() => !t.IsAlive, 30000));
+            if (error != null)
+                throw error;
+            return result;
+        }
+
+        [Fact]
+        public void HandsetRefusesABinaryWithWrongCrc()
+        {
+            byte[] bad = WebStandIn.Firmware("SL400H", "02.60");
+            bad[600] ^= 1;
             using (var hs = new HandsetStandIn("firmware=02.50"))
             using (var driver = new HandsetDriver(LinkProvider.Create(hs.Url)))
             {
-                web.Write("firmware/bad.bin", WebStandIn.Gzip(bad));
-                var ex = Assert.Throws<FirmwareUpdateException>(() => new FirmwareBinaryManager().GetFirmwareBinary(web.Url("firmware/bad.bin"), false, null));
-                Assert.Same(FirmwareUpdateException.ErrorCrcException, ex);
-
-                // the handset checks it too; its crc_nok ends the update with the error the handler gives
+                // its crc_nok ends the update with the error the handler gives
                 var du = new DeviceUpdater(null, bad, driver, true);
                 du.NtUpdateStatus += (s, e) =>
                 {

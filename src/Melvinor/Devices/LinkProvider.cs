@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.IO.Ports;
 using System.Net.Sockets;
 using Melvinor.Diagnostics;
@@ -96,10 +98,104 @@ namespace Melvinor.Devices
                 {
                     // a pseudo-terminal (a handset linked with socat) takes no modem signals: use it as a plain file
                     log.WriteInfo("{0}: {1}", _la.Address, ex.Message);
-                    return new FileStream(_la.Address, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+                    return new Terminal(_la.Address);
                 }
                 return sp.BaseStream;
             }
+        }
+
+        /// <summary>
+        /// A pseudo-terminal as a plain file. The read of a closed link can't be woken, so it would take the answers
+        /// meant for the next link: the file stays open, the links read it in turn under one lock and what the reader
+        /// of a closed link still gets is left to the next.
+        /// </summary>
+        private class Terminal : Stream
+        {
+            private class Shared
+            {
+                public FileStream File;
+                public byte[] Left;
+            }
+
+            private static readonly Dictionary<string, Shared> Open = new Dictionary<string, Shared>();
+            private readonly string _path;
+            private readonly Shared _t;
+            private volatile bool _closed;
+
+            public Terminal(string path)
+            {
+                _path = path;
+                lock (Open)
+                {
+                    if (!Open.TryGetValue(path, out _t))
+                        Open[path] = _t = new Shared { File = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1) };
+                }
+            }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                lock (_t)
+                {
+                    if (_closed)
+                        throw new ObjectDisposedException(_path);
+                    int n = 0;
+                    if (_t.Left != null)
+                    {
+                        n = Math.Min(count, _t.Left.Length);
+                        Array.Copy(_t.Left, 0, buffer, offset, n);
+                        _t.Left = n < _t.Left.Length ? _t.Left.Skip(n).ToArray() : null;
+                        return n;
+                    }
+                    try
+                    {
+                        n = _t.File.Read(buffer, offset, count);
+                    }
+                    finally
+                    {
+                        if (n <= 0)
+                            Drop();
+                    }
+                    if (_closed)
+                    {
+                        _t.Left = buffer.Skip(offset).Take(n).ToArray();
+                        throw new ObjectDisposedException(_path);
+                    }
+                    return n;
+                }
+            }
+
+            /// <summary>The terminal is gone (socat ended): the next link opens it anew.</summary>
+            private void Drop()
+            {
+                lock (Open)
+                {
+                    if (Open.ContainsKey(_path) && Open[_path] == _t)
+                        Open.Remove(_path);
+                }
+                _t.File.Dispose();
+            }
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                if (_closed)
+                    throw new ObjectDisposedException(_path);
+                _t.File.Write(buffer, offset, count);
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                _closed = true;
+                base.Dispose(disposing);
+            }
+
+            public override bool CanRead { get { return true; } }
+            public override bool CanSeek { get { return false; } }
+            public override bool CanWrite { get { return true; } }
+            public override long Length { get { throw new NotSupportedException(); } }
+            public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+            public override void Flush() { _t.File.Flush(); }
+            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
+            public override void SetLength(long value) { throw new NotSupportedException(); }
         }
 
         private class Bluetooth : Provider

@@ -20,6 +20,12 @@ namespace ZALRIRO.UI
 
         public new MessageBoxButtons Buttons { get; set; }
 
+        /// <summary>Styled before its window is made: a style changed in OnLoad makes the window anew, and Mono leaves the old one on the screen.</summary>
+        public ObleniaRichMessageBox()
+        {
+            SetDialogStyle(this);
+        }
+
         /// <summary>The link target that calls a method of the ScriptingObject, e.g. "ShowHelp('FWU_NOTES')".</summary>
         public static string CreateScriptObjectCall(string call)
         {
