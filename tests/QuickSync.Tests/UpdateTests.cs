@@ -2,15 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Melvinor.Collections;
 using Melvinor.Devices;
 using Melvinor.Threading;
 using Oblenia.Firmware;
 using Oblenia.Middleware;
 using Xunit;
+using ZALRIRO.Structs;
 using ZALRIRO.UI;
 
 namespace QuickSync.Tests
@@ -163,7 +166,7 @@ namespace QuickSync.Tests
         }
 
         [Fact]
-        public void BackgroundCheckReportsNewFirmwareOnceThePublishedHeaderChanges()
+        public void BackgroundCheckReportsNewFirmwareOnceThePublishedHeaderChangesAndListsTheDevice()
         {
             using (var web = new WebStandIn())
             {
@@ -173,7 +176,26 @@ namespace QuickSync.Tests
                 web.Write(Fw, WebStandIn.Gzip(WebStandIn.Firmware("SL400H", "02.70")));
                 Assert.True(FirmwareWebChecker.CheckIfNewFirmwarePublished(url));
                 Assert.False(FirmwareWebChecker.CheckIfNewFirmwarePublished(url));
+
+                // the notice lists the known devices whose firmware comes from that address
+                var devices = new UniqueDevices();
+                devices.AddOrMerge(new Device { SerialNumber = "S1", FriendlyName = "Kitchen", ProductName = "SL400H", FirmwareUrl = url });
+                devices.AddOrMerge(new Device { SerialNumber = "S2", FriendlyName = "Office", ProductName = "SL400H", FirmwareUrl = web.Url("firmware/other.bin") });
+                var urls = new UniqueList<string>();
+                urls.Add(url);
+                using (var notice = new FormNewFirmwareAvailable(devices, urls))
+                {
+                    notice.Show();
+                    Ui.PumpUntil(() => false, 300);
+                    var shown = All(notice).OfType<TileDevice>().Where(t => t.Visible).Select(t => t.Device.SerialNumber).Distinct();
+                    Assert.Equal(new[] { "S1" }, shown);
+                }
             }
+        }
+
+        private static IEnumerable<Control> All(Control root)
+        {
+            return root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
         [Fact]

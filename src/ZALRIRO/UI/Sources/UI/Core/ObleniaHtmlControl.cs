@@ -25,7 +25,7 @@ namespace ZALRIRO.UI.Sources.UI.Core
         public ObleniaHtmlControl()
         {
             _text.Dock = DockStyle.Fill;
-            _text.Padding = new Padding(10);
+            Padding = new Padding(10); // around the label: Mono's LinkLabel clips a text it pads itself
             _text.LinkClicked += delegate(object sender, LinkLabelLinkClickedEventArgs e) { Follow(e.Link.LinkData as string, ScriptingObject); };
             Controls.Add(_text);
         }
