@@ -107,7 +107,7 @@ namespace Melvinor.Devices
         /// <summary>
         /// A pseudo-terminal as a plain file. The read of a closed link can't be woken, so it would take the answers
         /// meant for the next link: the file stays open, the links read it in turn under one lock and what the reader
-        /// of a closed link still gets is left to the next.
+        /// of a closed link still gets once a newer link is open is left to that one (before, it is the old link's).
         /// </summary>
         private class Terminal : Stream
         {
@@ -115,11 +115,13 @@ namespace Melvinor.Devices
             {
                 public FileStream File;
                 public byte[] Left;
+                public int Newest;
             }
 
             private static readonly Dictionary<string, Shared> Open = new Dictionary<string, Shared>();
             private readonly string _path;
             private readonly Shared _t;
+            private readonly int _number;
             private volatile bool _closed;
 
             public Terminal(string path)
@@ -129,6 +131,7 @@ namespace Melvinor.Devices
                 {
                     if (!Open.TryGetValue(path, out _t))
                         Open[path] = _t = new Shared { File = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1) };
+                    _number = ++_t.Newest;
                 }
             }
 
@@ -157,7 +160,8 @@ namespace Melvinor.Devices
                     }
                     if (_closed)
                     {
-                        _t.Left = buffer.Skip(offset).Take(n).ToArray();
+                        if (_t.Newest != _number)
+                            _t.Left = buffer.Skip(offset).Take(n).ToArray();
                         throw new ObjectDisposedException(_path);
                     }
                     return n;
