@@ -466,21 +466,23 @@ namespace Melvinor.Devices
             DeviceCommandAT dc = _ping as DeviceCommandAT;
             if (dc == null || _disposed || !Monitor.TryEnter(_sync))
                 return;
+            DeviceCommandAT fresh = new DeviceCommandAT(dc.Command);
             try
             {
-                DeviceCommandAT fresh = new DeviceCommandAT(dc.Command);
                 Execute(fresh);
-                ThreadUtils.Rise(this, PingResult, this, fresh);
             }
             catch (Exception ex)
             {
                 log.WriteInfo("ping: {0}", ex.Message);
                 Close();
+                return;
             }
             finally
             {
                 Monitor.Exit(_sync);
             }
+            // outside the lock: a handler that waits for the UI thread must not hold up the UI's own commands
+            ThreadUtils.Rise(this, PingResult, this, fresh);
         }
 
         private void Close()
