@@ -20,6 +20,7 @@ namespace ZALRIRO.UI
         public FormTelephony()
         {
             InitializeComponent();
+            ShowTsbBack = true;
 
             NtSystemStandby += new EventHandler(FormTelephony_NtSystemStandby);
             NtSystemResumed += new EventHandler(FormTelephony_NtSystemResumed);

@@ -57,6 +57,17 @@ namespace ZALRIRO.UI
             base.HandleProgressCloseReason(progressResult);
         }
 
+        /// <summary>CTI with the program's start (SettingsSupport.Telephony.RunAtStartup): the telephony window opens once.</summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            if (SettingsSupport.Telephony.RunAtStartup && _device.Caps.HasFeatures(Melvinor.Data.Products.Features.Telephony))
+            {
+                SettingsSupport.Telephony.RunAtStartup = false;
+                BeginInvoke((MethodInvoker)delegate { _view.UA_Telephony(this, EventArgs.Empty); });
+            }
+        }
+
         #region event handler
 
         private void FormSingleDevice_UA_Back(object sender, EventArgs e)

@@ -32,11 +32,11 @@ namespace ZALRIRO.UI
         /// <summary>Settings of the telephony window.</summary>
         public static class Telephony
         {
-            public static bool RunAtStartup
-            {
-                get { return Settings.Default.RunCtiAtAppStart; }
-                set { Settings.Default.RunCtiAtAppStart = value; }
-            }
+            /// <summary>
+            /// Set at program start when CTI starts with the program (RunCtiAtAppStart) and a known handset has
+            /// telephony; the window of a telephony handset then opens its telephony window once.
+            /// </summary>
+            public static bool RunAtStartup { get; set; }
         }
 
         #region binding
