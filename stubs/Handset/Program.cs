@@ -9,7 +9,7 @@
 // defaults when missing), the media folders under files/, the phonebook as vCards under pb/ and the memory image (handset
 // image) dump.bin, made from the rest when missing. Lines typed on standard
 // input: "ring NUMBER [NAME]" sends RING, +CLIP and +CNIP to the connected programs, "hangup" sends NO CARRIER,
-// "quit" ends it; --ring sends a call every 5 seconds. A firmware update (AT^SFWH/SFWD/SFWC/SFWR, see DeviceUpdater)
+// "battery STATE,PERCENT" and "signal RSSI,BER" set what AT+CBC and AT+CSQ answer, "quit" ends it; --ring sends a call every 5 seconds. A firmware update (AT^SFWH/SFWD/SFWC/SFWR, see DeviceUpdater)
 // takes a binary whose header names "product;version;size" and whose last two bytes are its CRC-16; the handset is silent
 // for "reboot" ms after AT^SFWR and then runs the new version.
 using System;
@@ -72,6 +72,8 @@ namespace HandsetStandIn
                     Ring(w[1], w.Length > 2 ? w[2] : null);
                 else if (w[0] == "hangup")
                     Broadcast("NO CARRIER");
+                else if ((w[0] == "battery" || w[0] == "signal") && w.Length > 1)
+                    State.Settings[w[0]] = w[1];
                 else if (w[0] == "quit")
                     break;
             }

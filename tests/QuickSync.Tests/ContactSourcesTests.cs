@@ -18,10 +18,11 @@ namespace QuickSync.Tests
         public OutlookSources()
         {
             Microsoft.Office.Interop.Outlook.Application.DataFolder = Path.Combine(Folder, "outlook");
-            // a sub folder of Contacts for the sync test
+            // sub folders of Contacts for the sync test and for the telephony window's caller lookup
             Directory.CreateDirectory(Path.Combine(Folder, "outlook"));
             File.WriteAllText(Path.Combine(Folder, "outlook", "outlook.json"),
-                "{\"EntryID\":\"CONTACTS\",\"Name\":\"Contacts\",\"Folders\":[{\"EntryID\":\"SYNC\",\"Name\":\"Sync\"}]}");
+                "{\"EntryID\":\"CONTACTS\",\"Name\":\"Contacts\",\"Folders\":[{\"EntryID\":\"SYNC\",\"Name\":\"Sync\"},{\"EntryID\":\"CTI\",\"Name\":\"Callers\"," +
+                "\"Contacts\":[{\"EntryID\":\"anna\",\"FirstName\":\"Anna\",\"LastName\":\"Berger\",\"FullName\":\"Anna Berger\",\"BusinessTelephoneNumber\":\"+49 89 1234567\"}]}]}");
             WindowsContacts.ContactStore.Folder = Path.Combine(Folder, "contacts");
             Oblenia.Outlook.Program.RunApplicationAsync(null);
             Assert.True(Melvinor.Threading.ThreadUtils.BusyWait(

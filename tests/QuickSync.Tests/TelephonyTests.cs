@@ -61,8 +61,8 @@ namespace QuickSync.Tests
             }
         }
 
-        [Fact]
-        public void TapiClientDialsAndHangsUpOnTheHandsetAndHearsTheCallState()
+        /// <summary>The program's own area codes: a phone in Munich.</summary>
+        internal static void AreaCodesOfMunich()
         {
             AppSettings.Default.AreaCodesUseObleniaSettings = true;
             AppSettings.Default.AreaCodesInternationalAccessCode = "00";
@@ -71,6 +71,12 @@ namespace QuickSync.Tests
             AppSettings.Default.AreaCodesAreaCode = "89";
             AppSettings.Default.AreaCodesRemoveCountryCode = true;
             AppSettings.Default.AreaCodesRemoveAreaCode = false;
+        }
+
+        [Fact]
+        public void TapiClientDialsAndHangsUpOnTheHandsetAndHearsTheCallState()
+        {
+            AreaCodesOfMunich();
             using (var hs = new HandsetStandIn())
             using (var h = Connect(hs))
             using (var client = new TcpClient())
