@@ -18,10 +18,11 @@ namespace QuickSync.Tests
         public OutlookSources()
         {
             Microsoft.Office.Interop.Outlook.Application.DataFolder = Path.Combine(Folder, "outlook");
-            // a sub folder of Contacts for the sync test
+            // sub folders of Contacts for the sync test and for the telephony window's caller lookup
             Directory.CreateDirectory(Path.Combine(Folder, "outlook"));
             File.WriteAllText(Path.Combine(Folder, "outlook", "outlook.json"),
-                "{\"EntryID\":\"CONTACTS\",\"Name\":\"Contacts\",\"Folders\":[{\"EntryID\":\"SYNC\",\"Name\":\"Sync\"}]}");
+                "{\"EntryID\":\"CONTACTS\",\"Name\":\"Contacts\",\"Folders\":[{\"EntryID\":\"SYNC\",\"Name\":\"Sync\"},{\"EntryID\":\"CTI\",\"Name\":\"Callers\"," +
+                "\"Contacts\":[{\"EntryID\":\"anna\",\"FirstName\":\"Anna\",\"LastName\":\"Berger\",\"FullName\":\"Anna Berger\",\"BusinessTelephoneNumber\":\"+49 89 1234567\"}]}]}");
             WindowsContacts.ContactStore.Folder = Path.Combine(Folder, "contacts");
             Oblenia.Outlook.Program.RunApplicationAsync(null);
             Assert.True(Melvinor.Threading.ThreadUtils.BusyWait(
@@ -110,6 +111,12 @@ namespace QuickSync.Tests
             Oblenia.Outlook.Program.WaitForFinish();
             using (var client = new RemoteStringClient("melvinor.gds.contactsource.outlook"))
                 Assert.StartsWith("ERROR", client.Invoke("get-status"));
+
+            // a pipe that a killed run left behind is no source, so the program's start launches the host again
+            string left = Path.Combine(Path.GetTempPath(), "CoreFxPipe_melvinor.gds.contactsource.killed");
+            File.WriteAllText(left, "");
+            Assert.False(ContactsSourceInfoCollection.Enumerate(false, false).ContainsPath("melvinor.gds.contactsource.killed"));
+            File.Delete(left);
 
             Oblenia.Middleware.Contacts.OutlookContactManager.LaunchProvider(true);
             using (var client = new RemoteStringClient("melvinor.gds.contactsource.outlook"))
