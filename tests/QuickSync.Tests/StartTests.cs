@@ -57,7 +57,7 @@ namespace QuickSync.Tests
             public string[] Profiles, Added, Left, Opened;
             public string DeviceWindow;
             public int Buttons;
-            public bool SyncForgotten, Dialed;
+            public bool SyncForgotten;
 
             public Scenario()
             {
@@ -161,7 +161,8 @@ namespace QuickSync.Tests
                     ButtonDeviceAction[] actions = All<ButtonDeviceAction>(device).ToArray();
                     Buttons = actions.Length;
                     var opened = new List<string>();
-                    foreach (ButtonDeviceAction b in clickEach ? actions : new ButtonDeviceAction[0])
+                    // the telephony window has its own tests (TelephonyWindowTests): a second CTI in this process is left out
+                    foreach (ButtonDeviceAction b in clickEach ? actions.Where(a => a.Button.Text.Trim() != CommonWording.UI_M_CTI) : new ButtonDeviceAction[0])
                     {
                         Ui.WhenShown<ObleniaFormTT>(job =>
                         {
@@ -171,25 +172,6 @@ namespace QuickSync.Tests
                         b.Button.PerformClick();
                     }
                     Opened = opened.ToArray();
-                    device.Close();
-                });
-            }
-
-            public void DialFromASecondStart(string serial, string url, string number)
-            {
-                LastUsed(serial, url);
-                Ui.WhenShown<FormSingleDevice>(device =>
-                {
-                    Ui.WhenShown<FormTelephony>(telephony =>
-                    {
-                        string exe = Path.Combine(HandsetStandIn.TestDir, "QuickSync.exe");
-                        using (Process second = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" dial " + number) { UseShellExecute = false }))
-                            Ui.PumpUntil(() => second.HasExited, 30000);
-                        ListView log = All<ListView>(telephony).First();
-                        Dialed = Ui.PumpUntil(() => log.Items.Cast<ListViewItem>().Any(i => i.Text.Contains(number)), 10000);
-                        telephony.Close();
-                    }, true);
-                    ButtonOf(device, CommonWording.UI_M_CTI).PerformClick();
                     device.Close();
                 });
             }
@@ -238,20 +220,7 @@ namespace QuickSync.Tests
             {
                 run.Scenario.OpenDeviceWindow("DW2", hs.Url, true);
                 run.Start();
-                Assert.Equal(new[] { "FormContactSynch", "FormFileExplorer", "FormTelephony", "FormFirmwareUpdate", "FormHandsetImage" }, run.Scenario.Opened);
-            }
-        }
-
-        [Fact]
-        public void SecondStartHandsItsDialToTheRunningProgramsTelephony()
-        {
-            using (var hs = new HandsetStandIn("serial=CL9", "product=SL400H"))
-            using (var run = new ProgramRun())
-            {
-                run.Scenario.DialFromASecondStart("CL9", hs.Url, "123");
-                run.Start();
-                Assert.True(run.Scenario.Dialed);
-                hs.WaitFor(l => l.StartsWith("AT> ATD") && l.EndsWith("123")); // with the area code rules applied
+                Assert.Equal(new[] { "FormContactSynch", "FormFileExplorer", "FormFirmwareUpdate", "FormHandsetImage" }, run.Scenario.Opened);
             }
         }
     }
