@@ -57,7 +57,7 @@ namespace QuickSync.Tests
             public string[] Profiles, Added, Left, Opened;
             public string DeviceWindow;
             public int Buttons;
-            public bool SyncForgotten;
+            public bool SyncForgotten, WarnedNoTelephony;
 
             public Scenario()
             {
@@ -120,6 +120,27 @@ namespace QuickSync.Tests
                 {
                     Profiles = SerialsShown(profiles);
                     profiles.Close();
+                });
+            }
+
+            /// <summary>With the profiles open, a second start dials: the running program warns that no telephony window is open.</summary>
+            public void DialFromASecondStart(string number)
+            {
+                var stored = new UniqueDevices();
+                stored.AddOrMerge(new Device { SerialNumber = "CL1", ProductName = "SL400H", FriendlyName = "CL1", Url = "oblenia-ip://127.0.0.1:1", LastConnectionState = ConnSt.Success });
+                stored.Serialize(Paths.DevicesStorageFileName);
+                Ui.WhenShown<FormProfiles>(profiles =>
+                {
+                    var giveUp = new System.Windows.Forms.Timer { Interval = 30000, Enabled = true };
+                    giveUp.Tick += delegate { giveUp.Stop(); profiles.Close(); };
+                    string exe = Path.Combine(HandsetStandIn.TestDir, "QuickSync.exe");
+                    Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" dial " + number) { UseShellExecute = false }).Dispose();
+                });
+                Ui.WhenShown<ObleniaMessageBox>(box =>
+                {
+                    WarnedNoTelephony = Ui.Find<Label>(box).Text.Contains(CommonWording.UI_CTI_NO_CTI_PROFILE);
+                    box.Close();
+                    Application.OpenForms.OfType<FormProfiles>().Single().Close();
                 });
             }
 
@@ -221,6 +242,17 @@ namespace QuickSync.Tests
                 run.Scenario.OpenDeviceWindow("DW2", hs.Url, true);
                 run.Start();
                 Assert.Equal(new[] { "FormContactSynch", "FormFileExplorer", "FormFirmwareUpdate", "FormHandsetImage" }, run.Scenario.Opened);
+            }
+        }
+
+        [Fact]
+        public void SecondStartWithADialWarnsWhenNoTelephonyWindowIsOpen()
+        {
+            using (var run = new ProgramRun())
+            {
+                run.Scenario.DialFromASecondStart("123");
+                run.Start();
+                Assert.True(run.Scenario.WarnedNoTelephony);
             }
         }
     }
