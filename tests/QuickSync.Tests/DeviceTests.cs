@@ -192,7 +192,12 @@ namespace QuickSync.Tests
                     Assert.Equal(2, auth.Asked);
                 }
                 using (var h = new Handset(hs.Url))
+                {
+                    h.Driver.Authorizer = auth; // no answer left: the user gave up, and the link is not left open unauthorized
+                    Assert.Throws<InvalidOperationException>(() => h.Driver.InvokeAT("AT+CGSN"));
+                    h.Driver.Authorizer = null;
                     Assert.Throws<UnauthorizedAccessException>(() => h.Driver.InvokeAT("AT+CGSN"));
+                }
             }
         }
 

@@ -55,7 +55,7 @@ namespace QuickSync.Tests
         public class Scenario : MarshalByRefObject
         {
             public string[] Profiles, Added, Left, Opened;
-            public string DeviceWindow;
+            public string DeviceWindow, PinKept;
             public int Buttons;
             public bool SyncForgotten, WarnedNoTelephony;
 
@@ -144,7 +144,7 @@ namespace QuickSync.Tests
                 });
             }
 
-            public void AddOverTcpUseAndRemove(string serial, int port)
+            public void AddOverTcpUseAndRemove(string serial, int port, string pin)
             {
                 var pc = new ContactsManagerID(ContactsManagerType.WAB, "Contacts");
                 var handset = new ContactsManagerID(ContactsManagerType.Handset, serial);
@@ -152,14 +152,22 @@ namespace QuickSync.Tests
                 db.SetSynchronizationTime(pc, handset, DateTime.Now);
                 Ui.WhenShown<FormProfiles>(profiles =>
                 {
-                    // what the Connect button of the TCP tab's manual connection does
-                    Ui.WhenShown<FormSearchLive>(search => Ui.Find<ConnectionMethodTabSelect>(search).TriggerManualConnect(
-                        ZALRIRO.UI.Products.ConnectionInterface.TCP, "127.0.0.1:" + port));
+                    // what the Connect button of the TCP tab's manual connection does; the handset asks for its System PIN
+                    Ui.WhenShown<FormSearchLive>(search =>
+                    {
+                        Ui.WhenShown<FormTcpAuth>(auth =>
+                        {
+                            Ui.Find<TextBox>(auth).Text = pin;
+                            auth.AcceptButton.PerformClick();
+                        });
+                        Ui.Find<ConnectionMethodTabSelect>(search).TriggerManualConnect(ZALRIRO.UI.Products.ConnectionInterface.TCP, "127.0.0.1:" + port);
+                    });
                     Ui.Find<Button>(profiles, "_btnAddAnother").PerformClick();
                 });
                 Ui.WhenShown<FormSingleDevice>(device =>
                 {
                     DeviceWindow = device.Text;
+                    PinKept = new UserActionConfig.Connection(serial).SystemPIN;
                     Added = SerialsStored();
                     Ui.WhenShown<FormProfiles>(profiles =>
                     {
@@ -212,12 +220,13 @@ namespace QuickSync.Tests
         [Fact]
         public void HandsetAddedOverTcpIsUsedAndRemovedFromDevicesXmlGzAndTheInternalDatabase()
         {
-            using (var hs = new HandsetStandIn("serial=ADD7", "product=SL400H", "dectName=Kitchen"))
+            using (var hs = new HandsetStandIn("serial=ADD7", "product=SL400H", "dectName=Kitchen", "pin=1234"))
             using (var run = new ProgramRun())
             {
-                run.Scenario.AddOverTcpUseAndRemove("ADD7", hs.Port);
+                run.Scenario.AddOverTcpUseAndRemove("ADD7", hs.Port, "1234");
                 run.Start();
                 Assert.Equal("Kitchen", run.Scenario.DeviceWindow);
+                Assert.Equal("1234", run.Scenario.PinKept); // the next start connects with it
                 Assert.Equal(new[] { "ADD7" }, run.Scenario.Added);
                 Assert.Empty(run.Scenario.Left);
                 Assert.True(run.Scenario.SyncForgotten);

@@ -334,7 +334,18 @@ namespace Melvinor.Devices
             _pump.Name = "HandsetDriver " + _channel.URI;
             _pump.Start(_link);
             if (LinkAddress.FromString(_channel.URI).Protocol == LinkAddress.SchemeIP)
-                Authorize();
+            {
+                try
+                {
+                    Authorize();
+                }
+                catch (Exception)
+                {
+                    // no PIN given: the link is not left open unauthorized
+                    Close();
+                    throw;
+                }
+            }
             RiseState(ConnectionState.Online);
         }
 

@@ -106,7 +106,11 @@ namespace ZALRIRO.UI
                 switch (ci)
                 {
                     case ConnectionInterface.TCP:
-                        d = DeviceFinderTcp.FastGetDeviceSafe(address, new Hardware.ObleniaAuthorizer(new Device()));
+                        // the serial is read only once the PIN is in: until then the PIN is kept under the address
+                        d = DeviceFinderTcp.FastGetDeviceSafe(address, new Hardware.ObleniaAuthorizer(new Device { SerialNumber = address }));
+                        string pin = new UserActionConfig.Connection(address).SystemPIN;
+                        if (d != null && !string.IsNullOrEmpty(d.SerialNumber) && !string.IsNullOrEmpty(pin))
+                            new UserActionConfig.Connection(d.SerialNumber).SystemPIN = pin;
                         break;
                     case ConnectionInterface.USB:
                         d = DeviceFinderUsb.FastGetDeviceSafe(address);
