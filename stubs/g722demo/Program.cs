@@ -29,6 +29,7 @@ static class G722Demo
         short[] result;
         if (a[0] == "-enc")
         {
+            Array.Resize(ref words, words.Length + words.Length % 2); // the codec takes samples in pairs: pad the last
             var codes = new byte[words.Length / 2 + 1];
             result = new short[codec.Encode(state, codes, words, words.Length)];
             for (int i = 0; i < result.Length; i++)

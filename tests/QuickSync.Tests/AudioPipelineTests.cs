@@ -35,18 +35,18 @@ namespace QuickSync.Tests
         [Fact]
         public void WaveBecomesG722AndDecodesBackTo16kHzMono()
         {
-            string wav = MakeToneWav(1.5, 44100, 2);
+            string wav = MakeToneWav(1.499, 44100, 2); // 23983 samples at 16 kHz: an odd count
             try
             {
                 byte[] g722 = ConvertionTemplates.Get722FromAudioFile(wav);
-                Assert.Equal(12000, g722.Length); // 1.5 s at 8000 bytes/s
+                Assert.Equal(11992, g722.Length); // 1.499 s at 8000 bytes/s, the last sample padded
 
                 using (var back = new WaveFile(new MemoryStream(ConvertionTemplates.GetWavFrom722(g722))))
                 {
                     Assert.Equal(16000, back.Format.nSamplesPerSec);
                     Assert.Equal(1, back.Format.nChannels);
                     Assert.Equal(16, back.Format.wBitsPerSample);
-                    Assert.Equal(24000 * 2, back.PCM.Length);
+                    Assert.Equal(23984 * 2, back.PCM.Length);
                     double sum = 0;
                     for (int i = 8000; i < 16000; i++)
                     {

@@ -127,7 +127,7 @@ namespace Oblenia.Middleware
 			StringBuilder sb = new StringBuilder();
 			foreach (ImageCodecInfo info in decoders)
 			{
-				sb.Append(info.FilenameExtension);
+				sb.Append(info.FilenameExtension + ";" + info.FilenameExtension.ToLowerInvariant());
 				sb.Append(";");
 			}
 
