@@ -45,6 +45,16 @@ namespace Melvinor.Managed
             }
             string id = _ids[_cursor++];
             vCard vc = Utils2.vCardFromString(ContactStore.Read(id));
+            // a card saved the plain way (TEL;HOME:...) gets the numbers the program reads (TEL;HOME;N=1, N=2, ...)
+            foreach (string kind in new[] { "HOME", "WORK", "CELL" }) {
+                int n = 0;
+                foreach (vObject tel in vc.GetExistingFields("TEL").Filter(kind)) {
+                    n++;
+                    if (tel.A["N"] == null) {
+                        tel.A["N"] = n.ToString();
+                    }
+                }
+            }
             vc.MUID = id;
             return vc;
         }
