@@ -28,6 +28,11 @@ namespace ZALRIRO.UI
             Header.ButtonsRight.Clear();
             Header.ButtonsRight.Add(Melvinor.UI.MelvinorHeader.ButtonKind.Contacts);
             Header.ButtonsRight.Add(Melvinor.UI.MelvinorHeader.ButtonKind.Settings);
+            HeaderButtonClick += delegate(object sender, Melvinor.UI.HeaderButtonEventArgs e)
+            {
+                if (e.Button == Melvinor.UI.MelvinorHeader.ButtonKind.Contacts)
+                    _view_NtContactsChangeRequest(sender, e);
+            };
         }
 
         void FormTelephony_NtSystemResumed(object sender, EventArgs e)

@@ -42,6 +42,13 @@ namespace ZALRIRO.UI
             updateWording ();
 
             _gToolStrip.Renderer = new Melvinor.UI.MelvinorToolStripRenderer ();
+
+            // the header's settings button does what the toolbar's does
+            HeaderButtonClick += delegate (object sender, Melvinor.UI.HeaderButtonEventArgs e)
+            {
+                if (e.Button == Melvinor.UI.MelvinorHeader.ButtonKind.Settings)
+                    _gTsbSettings_Click (sender, e);
+            };
         }
 
         #endregion

@@ -88,6 +88,7 @@ namespace ZALRIRO.UI
             _tabSelect.Hardware_HasBT = Hardware.HasBluetoothInterface;
             _tabSelect.Hardware_HasNetwork = Hardware.HasNetworkAccess;
             _tabSelect.Hardware_HasInternet = Hardware.HasInternetAccess;
+            _tabSelect.SetWording();
             _tabSelect.SetInterfaceAvailability();
 
             _pnProducts.Visible = false;

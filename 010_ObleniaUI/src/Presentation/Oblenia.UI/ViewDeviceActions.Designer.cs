@@ -68,6 +68,7 @@ namespace ZALRIRO.UI
             this._toolTip.AutoPopDelay = 5000;
             this._toolTip.InitialDelay = 100;
             this._toolTip.ReshowDelay = 100;
+            this._toolTip.ShowAlways = true;
             // 
             // ViewDeviceActions
             // 

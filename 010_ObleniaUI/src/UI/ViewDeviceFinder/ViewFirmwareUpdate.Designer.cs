@@ -45,6 +45,7 @@ namespace ZALRIRO.UI
             this._btnUpdateFirmware = new System.Windows.Forms.Button();
             this.line3D1 = new Melvinor.UI.Line3D();
             this._toolTip = new System.Windows.Forms.ToolTip(this.components);
+            this._toolTip.ShowAlways = true;
             this._SL910CompatibilityUpdateLink = new System.Windows.Forms.LinkLabel();
             this._description.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this._pb)).BeginInit();

@@ -56,6 +56,14 @@ namespace Melvinor.Lib.UI
                 AutoresizeGrid();
         }
 
+        /// <summary>Removes the rows.</summary>
+        public void Clear()
+        {
+            _grid.Controls.Clear();
+            _grid.RowStyles.Clear();
+            _grid.RowCount = 0;
+        }
+
         /// <summary>Sets the height to what the rows need at the present width.</summary>
         public void AutoresizeGrid()
         {

@@ -181,6 +181,7 @@ namespace ZALRIRO.UI
             missstring = CommonWording.UI_G_MISSING;
             
             //BTH
+            _texts_BTH.Clear();
             _button_BTH.ButtonText = CommonWording.UI_TEXT_CONNIF_BTH;
             _texts_BTH.AddRow(IconPresent,
                                 CommonWording.UI_F_DW_HINTS_BT1.Replace("$STATUS_BTH", Hardware_HasBT ? bgstring : missstring));
@@ -197,6 +198,7 @@ namespace ZALRIRO.UI
             _texts_BTH.AutoresizeGrid();
 
             // USB
+            _texts_USB.Clear();
             _button_USB.ButtonText = CommonWording.UI_TEXT_CONNIF_USB;
             _texts_USB.AddRow(IconPresent, CommonWording.UI_F_DW_HINTS_USB1);
             _texts_USB.AddRow(IconPresent, CommonWording.UI_F_DW_HINTS_USB2);
@@ -211,6 +213,7 @@ namespace ZALRIRO.UI
             _texts_USB.AutoresizeGrid();
 
             // TCP
+            _texts_TCP.Clear();
             _button_TCP.ButtonText = CommonWording.UI_TEXT_CONNIF_TCP;
             _texts_TCP.AddRow(IconPresent, CommonWording.UI_F_DW_HINTS_IP1.Replace("$STATUS_NET", Hardware_HasNetwork ? bgstring : missstring));
             _texts_TCP.AddRow(IconPresent, CommonWording.UI_F_DW_HINTS_IP2.Replace("$STATUS_WEB",Hardware_HasInternet ? bgstring : missstring));
@@ -224,6 +227,7 @@ namespace ZALRIRO.UI
             _texts_TCP.AutoresizeGrid();
             
             // COM
+            _texts_COM.Clear();
             _button_COM.ButtonText = CommonWording.UI_TEXT_CONNIF_COM+" (Slim-Lumberg)";
             _texts_COM.AddRow(IconPresent, CommonWording.UI_F_DW_HINTS_SP1);
             _texts_COM.AddRow(IconPresent, CommonWording.UI_F_DW_HINTS_SP2);

@@ -32,6 +32,7 @@ namespace ZALRIRO.UI
         public TileProduct()
         {
             InitializeComponent();
+            _lbProduct.UseCompatibleTextRendering = true; // Mono's GDI text leaves the bordered AutoSize label too short to draw its line
         }
 
         public TileProduct(String pn, string[] ct)
