@@ -341,7 +341,7 @@ namespace Melvinor.Devices
                 }
                 catch (Exception)
                 {
-                    // no PIN given: the link is not left open unauthorized
+                    // no PIN given or taken: the link is not left open unauthorized
                     Close();
                     throw;
                 }
@@ -356,10 +356,7 @@ namespace Melvinor.Devices
             for (int i = 0; r.IsOK && r.ToString().Trim().EndsWith("1"); i++)
             {
                 if (Authorizer == null || i == 3)
-                {
-                    Close();
                     throw new UnauthorizedAccessException("System PIN required");
-                }
                 string pin = Authorizer.QueryNetworkAuthorization(_channel);
                 Send("AT^SPIN=\"" + pin + "\"", DeviceCommandAT.DefaultTimeout);
                 r = Send("AT^SPIN?", DeviceCommandAT.DefaultTimeout);
