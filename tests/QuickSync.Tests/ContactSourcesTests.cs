@@ -96,13 +96,13 @@ namespace QuickSync.Tests
 
             using (var client = new RemoteStringClient(path)) {
                 Assert.Equal("id-WAB", client.Invoke("get-id"));
-                var added = Card(client.Invoke("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Doe;John\r\nTEL;HOME:089 1234\r\nTEL;HOME:089 5678\r\nEND:VCARD\r\n"));
+                var added = Card(client.Invoke("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Doe;John\r\nTEL;HOME;FAX:089 9999\r\nTEL;HOME:089 1234\r\nTEL;HOME:089 5678\r\nEND:VCARD\r\n"));
                 Assert.True(File.Exists(Path.Combine(_sources.Folder, "contacts", added.MUID + ".vcf")));
                 Assert.Equal("OK", client.Invoke("reset-cursor"));
                 var read = Card(client.Invoke("get-next-contact"));
                 Assert.Equal("Doe", read.Surname);
                 Assert.Equal(added.MUID, read.MUID);
-                Assert.Equal(new[] { "089 1234", "089 5678" }, new[] { read.PhoneNumberHome1, read.PhoneNumberHome2 });
+                Assert.Equal(new[] { "089 1234", "089 5678", "089 9999" }, new[] { read.PhoneNumberHome1, read.PhoneNumberHome2, read.PhoneNumberFax }); // the fax is no home number
             }
         }
         [Fact]

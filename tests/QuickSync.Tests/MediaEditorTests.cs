@@ -1,5 +1,8 @@
+using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using Melvinor.AudioProcessing;
 using Melvinor.AudioProcessing.FileFormats;
 using Melvinor.Middleware.PictureEditor;
 using Melvinor.Middleware.RingtoneEditor;
@@ -57,6 +60,11 @@ namespace QuickSync.Tests
 
                     byte[] g722 = editor.Render722(1.0, 3.0, 0.5, 0.5, 0.7, 0.002);
                     Assert.Equal(2 * 8000, g722.Length);
+                    // 0.5 s fades: the first and last 0.1 s are quiet, 0.3-0.5 s from either end louder, none silent
+                    byte[] pcm = new WaveFile(new MemoryStream(ConvertionTemplates.GetWavFrom722(g722))).PCM;
+                    Func<int, double> rms = a => Math.Sqrt(Enumerable.Range(a, 1600).Average(i => Math.Pow((short)(pcm[2 * i] | pcm[2 * i + 1] << 8), 2)));
+                    Assert.True(rms(0) > 0 && rms(0) < rms(4800) / 3, "the fade-in does not rise");
+                    Assert.True(rms(30400) > 0 && rms(30400) < rms(24000) / 3, "the fade-out does not fall");
                 }
             }
             finally

@@ -168,6 +168,7 @@ namespace QuickSync.Tests
                 {
                     DeviceWindow = device.Text;
                     PinKept = new UserActionConfig.Connection(serial).SystemPIN;
+                    Buttons = All<ButtonDeviceAction>(device).Count();
                     Added = SerialsStored();
                     Ui.WhenShown<FormProfiles>(profiles =>
                     {
@@ -227,6 +228,7 @@ namespace QuickSync.Tests
                 run.Start();
                 Assert.Equal("Kitchen", run.Scenario.DeviceWindow);
                 Assert.Equal("1234", run.Scenario.PinKept); // the next start connects with it
+                Assert.Equal(5, run.Scenario.Buttons); // the data backup too: the window's probe uses the stored PIN
                 Assert.Equal(new[] { "ADD7" }, run.Scenario.Added);
                 Assert.Empty(run.Scenario.Left);
                 Assert.True(run.Scenario.SyncForgotten);

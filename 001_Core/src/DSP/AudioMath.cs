@@ -256,13 +256,13 @@ namespace Melvinor.AudioProcessing.DSP
             {
                 double t = (double)ti;
                 double val = t / _finEnd_d;
-                return AudioMath.Clamp(val, 0, 1);
+                return AudioMath.Clamp(val, 0d, 1d);
             }
             else if (_foutBegin > 0 && ti > length - _foutBegin)
             {
                 double t = (double)(length - ti);
                 double val = t / _foutBegin_d;
-                return AudioMath.Clamp(val, 0, 1);
+                return AudioMath.Clamp(val, 0d, 1d);
             }
             return 1;
         }

@@ -49,6 +49,9 @@ namespace Melvinor.Managed
             foreach (string kind in new[] { "HOME", "WORK", "CELL" }) {
                 int n = 0;
                 foreach (vObject tel in vc.GetExistingFields("TEL").Filter(kind)) {
+                    if (tel.A["FAX"] != null || tel.A["PAGER"] != null) {
+                        continue;
+                    }
                     n++;
                     if (tel.A["N"] == null) {
                         tel.A["N"] = n.ToString();

@@ -118,6 +118,7 @@ namespace ZALRIRO.UI
                     String url = _device.Url;
                     using (var hset = new Handset(url))
                     {
+                        hset.Driver.Authorizer = new Hardware.ObleniaAuthorizer(_device);
                         DeviceFinder.UpdateFeaturesOfDevice(_device, hset);
                         if (hset.Caps.GetFeatureDump())
                         {
