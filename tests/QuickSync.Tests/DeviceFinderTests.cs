@@ -10,6 +10,7 @@ using Products = Melvinor.Data.Products;
 
 namespace QuickSync.Tests
 {
+    [Collection("WinForms")] // the serial-port test sets QUICKSYNC_SERIAL_PORTS, as UpdateTests does
     public class DeviceFinderTests
     {
         public DeviceFinderTests()
