@@ -27,22 +27,43 @@ namespace QuickSync.Tests
             public override string GetProviderInfo(NameValueCollection args) { return "OK"; }
         }
 
+        /// <summary>
+        /// The server in a domain of its own, as a source runs in a process of its own: the test ends it with the
+        /// domain, so no later start of the program takes it for a running sources host.
+        /// </summary>
+        public class Source : MarshalByRefObject
+        {
+            public void Run(string name)
+            {
+                new SocketContactsServer(new OneCardServer(name)).Run(true);
+            }
+        }
+
         [Fact]
         public void ServerFoundThroughItsPipeAnswersCommandsPayloadsAndErrors()
         {
             var name = "melvinor.gds.contactsource.test" + Guid.NewGuid().ToString("N");
-            new SocketContactsServer(new OneCardServer(name)).Run(true);
-
-            using (var client = new RemoteStringClient(name))
+            AppDomain domain = AppDomain.CreateDomain("Source", null, AppDomain.CurrentDomain.SetupInformation);
+            try
             {
-                Assert.Equal("id-Test", client.Invoke("get-id"));
-                Assert.Equal("OK", client.Invoke("set-folder n=1"));
-                Assert.Equal("+4989", client.Invoke("find-by-phone phone=+4989"));
-                Assert.Equal("BEGIN:VCARD\r\nN:Roe;Jane\r\nEND:VCARD", client.Invoke("add-contact\r\nBEGIN:VCARD\r\nN:Roe;Jane\r\nEND:VCARD"));
-                Assert.Equal("ERROR: 'Payload needed!'", client.Invoke("mod-contact"));
-                Assert.Equal("ERROR: 'no such function: 'get-contact''", client.Invoke("get-contact"));
-                Assert.Equal("ERROR", client.Invoke("del-contact"));
+                ((Source)domain.CreateInstanceAndUnwrap(typeof(Source).Assembly.FullName, typeof(Source).FullName)).Run(name);
+
+                using (var client = new RemoteStringClient(name))
+                {
+                    Assert.Equal("id-Test", client.Invoke("get-id"));
+                    Assert.Equal("OK", client.Invoke("set-folder n=1"));
+                    Assert.Equal("+4989", client.Invoke("find-by-phone phone=+4989"));
+                    Assert.Equal("BEGIN:VCARD\r\nN:Roe;Jane\r\nEND:VCARD", client.Invoke("add-contact\r\nBEGIN:VCARD\r\nN:Roe;Jane\r\nEND:VCARD"));
+                    Assert.Equal("ERROR: 'Payload needed!'", client.Invoke("mod-contact"));
+                    Assert.Equal("ERROR: 'no such function: 'get-contact''", client.Invoke("get-contact"));
+                    Assert.Equal("ERROR", client.Invoke("del-contact"));
+                }
             }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+            Assert.False(Melvinor.IO.NamedPipeStringClient.Exists(name));
         }
     }
 }

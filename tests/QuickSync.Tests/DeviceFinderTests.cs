@@ -10,7 +10,6 @@ using Products = Melvinor.Data.Products;
 
 namespace QuickSync.Tests
 {
-    [Collection("WinForms")] // the serial-port test sets QUICKSYNC_SERIAL_PORTS, as UpdateTests does
     public class DeviceFinderTests
     {
         public DeviceFinderTests()

@@ -108,12 +108,14 @@ namespace Melvinor.Devices
         /// A pseudo-terminal as a plain file. The read of a closed link can't be woken, so it would take the answers
         /// meant for the next link: the file stays open, the links read it in turn under one lock and what the reader
         /// of a closed link still gets once a newer link is open is left to that one (before, it is the old link's).
+        /// Writes go through a stream of their own: a read flushes its stream's buffer, so a command being written
+        /// beside a read on one stream was sent twice.
         /// </summary>
         private class Terminal : Stream
         {
             private class Shared
             {
-                public FileStream File;
+                public FileStream File, Out;
                 public byte[] Left;
                 public int Newest;
             }
@@ -130,7 +132,8 @@ namespace Melvinor.Devices
                 lock (Open)
                 {
                     if (!Open.TryGetValue(path, out _t))
-                        Open[path] = _t = new Shared { File = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1) };
+                        Open[path] = _t = new Shared { File = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1),
+                            Out = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1) };
                     _number = ++_t.Newest;
                 }
             }
@@ -177,13 +180,14 @@ namespace Melvinor.Devices
                         Open.Remove(_path);
                 }
                 _t.File.Dispose();
+                _t.Out.Dispose();
             }
 
             public override void Write(byte[] buffer, int offset, int count)
             {
                 if (_closed)
                     throw new ObjectDisposedException(_path);
-                _t.File.Write(buffer, offset, count);
+                _t.Out.Write(buffer, offset, count);
             }
 
             protected override void Dispose(bool disposing)
@@ -197,7 +201,7 @@ namespace Melvinor.Devices
             public override bool CanWrite { get { return true; } }
             public override long Length { get { throw new NotSupportedException(); } }
             public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-            public override void Flush() { _t.File.Flush(); }
+            public override void Flush() { _t.Out.Flush(); }
             public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
             public override void SetLength(long value) { throw new NotSupportedException(); }
         }
