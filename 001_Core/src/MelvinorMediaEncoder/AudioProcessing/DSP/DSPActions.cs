@@ -228,7 +228,7 @@ namespace Melvinor.AudioProcessing.DSP
                 Int16[] r = (Int16[]) data.Clone();
                 for (int i = 0; i < data.Length; i++)
                 {
-                    r[i] = (Int16) ((float) data[i]*_gain);
+                    r[i] = (Int16) Math.Max(Math.Min((float) data[i]*_gain, 32767f), -32768f);
                 }
                 return r;
             }
@@ -304,7 +304,7 @@ namespace Melvinor.AudioProcessing.DSP
 
                 for (i = 0; i < data.Length; i++)
                 {
-                    Int32 v = (Int32) (g*data[i] - mid);
+                    Int32 v = (Int32) (g*(data[i] - mid));
                     r[i] = (Int16) Math.Max(Math.Min(v, 32767), -32768);
                 }
                 return r;
@@ -336,7 +336,6 @@ namespace Melvinor.AudioProcessing.DSP
             {
                 int len = org.Length;
                 int fadesize = Math.Min(_fs, len/2);
-                fadesize = (int) ((double) len/2.0f);
 
                 //now we can combine
                 int nl = len - fadesize;
