@@ -77,6 +77,16 @@ namespace Melvinor.AudioProcessing.FileFormats
 
                 chunk = br.ReadChunk();
 
+                while (chunk != data)
+                {
+                    int skipSize = br.ReadInt32();
+                    if (skipSize > 0 && (skipSize & 1) != 0)
+                        skipSize++;
+                    for (; skipSize > 0; skipSize--)
+                        br.ReadByte();
+                    chunk = br.ReadChunk();
+                }
+
                 if (chunk != data)
                     throw new FileFormatException("Unsupported WAV format?!");
 
