@@ -66,6 +66,11 @@ namespace Melvinor.AudioProcessing.DSP
 					srcLeft = (int) Math.Ceiling(left);
 					srcRight = (int) Math.Floor(right);
 
+					if (srcLeft > srcRight)
+					{
+						return (Sample(left) + Sample(right)) / 2.0;
+					}
+
 					var fLeft = Sample(srcLeft);
 
 					var sum =  ( Sample(left) + fLeft ) / 2.0 * leftCoef;
