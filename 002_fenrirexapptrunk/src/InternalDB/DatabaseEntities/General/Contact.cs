@@ -489,7 +489,11 @@ namespace InternalDB
         }
 
         public override int GetHashCode() {
-            return base.GetHashCode();
+            int hash = 17;
+            foreach(string s in new string[] { _firstName, _surname, _phoneNumberHome, _phoneNumberOffice, _phoneNumberCell, _eMailAddress, _specialDate, _managerContactID }) {
+                hash = unchecked(hash * 31 + (s == null ? 0 : s.GetHashCode()));
+            }
+            return hash;
         }
         #endregion
 
