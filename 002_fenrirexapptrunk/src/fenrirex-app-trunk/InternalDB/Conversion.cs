@@ -249,6 +249,7 @@ namespace InternalDB
                         strAvalue = strAvalue.Trim().ToLower();
                         strBvalue = strBvalue.Trim().ToLower();
 
+                        if (strAvalue.Length == 0 || strBvalue.Length == 0) return strAvalue == strBvalue;
                         return strAvalue.Contains(strBvalue) || strBvalue.Contains(strAvalue);
                     }
                 }
@@ -566,7 +567,7 @@ namespace InternalDB
             byte[] bytes;
             bytes = encCodePage.GetBytes(inString);
             //Changing all "?" for original chars to "_" - cyr,gr,heb,ara
-            for (int i = 0; i < bytes.Length; ++i)
+            for (int i = 0; i < bytes.Length && encCodePage.IsSingleByte; ++i)
             {
                 if (bytes[i] == '?' && inString[i] != '?')
                 {
