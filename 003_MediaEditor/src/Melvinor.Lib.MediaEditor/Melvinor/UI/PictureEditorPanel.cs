@@ -370,7 +370,7 @@ namespace Melvinor.UI
             else
             {
                 this._tsbTgClip.Enabled = this._tsbTgScreen.Enabled = true;
-                this._toolHandset.Items.Clear();
+                this._tsbTgClip.Visible = this._tsbTgScreen.Visible = true;
                 this._toolHandset_UpdateButtons(this,new EventArgs());
             }
 
