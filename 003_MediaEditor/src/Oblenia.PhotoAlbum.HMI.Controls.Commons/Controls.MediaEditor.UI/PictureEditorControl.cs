@@ -34,9 +34,9 @@ namespace Oblenia.MediaEditor.UI
             set
             {
                 _zoomFactor = 1;
-                _bmpPicture = value;
                 if (_bmpDisplay != null && _bmpDisplay.GetHashCode() != _bmpPicture.GetHashCode())
                     _bmpDisplay.Dispose();
+                _bmpPicture = value;
 
                 _bmpDisplay = null;
 
@@ -447,6 +447,8 @@ namespace Oblenia.MediaEditor.UI
         //-------------------------------------------------------------------------------
         private bool IsInsidePicture(Point p)
         {
+            if (_bmpPicture == null)
+                return false;
             RectangleF c = PictureToClient(_bmpPicture.GetBounds(ref _unit));
             return c.Contains(p.X, p.Y);
         }
@@ -959,6 +961,8 @@ namespace Oblenia.MediaEditor.UI
         //-------------------------------------------------------------------------------
         private RectangleF ClientToPicture(RectangleF client)
         {
+            if (_bmpPicture == null)
+                return client;
             RectangleF paint = FrameRectangle;
 
             float fx = ((float)paint.Width / (float)_bmpPicture.Width);
@@ -974,6 +978,8 @@ namespace Oblenia.MediaEditor.UI
         //-------------------------------------------------------------------------------
         private Point MouseToPicture(Point point)
         {
+            if (_bmpPicture == null)
+                return point;
             RectangleF paint = FrameRectangle;
 
             float fx = ((float)paint.Width / (float)_bmpPicture.Width);
