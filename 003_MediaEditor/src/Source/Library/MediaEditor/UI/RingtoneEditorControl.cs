@@ -192,6 +192,7 @@ namespace Oblenia.MediaEditor.UI {
 			MethodInvoker mi = new MethodInvoker(delegate {
 
 				WaitingProgress(true);
+				FileNameException = null;
 				try {
 					SetupFileName(fn);
 				} catch(Exception ex) {
