@@ -165,10 +165,6 @@ namespace Melvinor.ComputerTelephonyIntegration
         private void StartAccept()
         {
             IAsyncResult result = _server.BeginAccept(ServerBeginAcceptCallback, null);
-            if (result.CompletedSynchronously)
-            {
-                ServerBeginAcceptCallback(result);
-            }
         }
 
         private void ServerBeginAcceptCallback(IAsyncResult result)
@@ -196,10 +192,6 @@ namespace Melvinor.ComputerTelephonyIntegration
 
                     IAsyncResult accept = null;
                     accept = _server.BeginAccept(ServerBeginAcceptCallback, null);
-                    if (accept.CompletedSynchronously)
-                    {
-                        ServerBeginAcceptCallback(accept);
-                    }
                 }
                 catch (ObjectDisposedException)
                 {
