@@ -73,7 +73,9 @@ namespace Melvinor.IO
                     }
                 } catch (NamedPipeIOException ex) {
                     var errorRc = ex.ErrorCode;
-                } catch (Exception) {
+                } catch (Exception ex) {
+                    System.Diagnostics.Trace.WriteLine("NamedPipeStringServer: " + ex);
+                    Thread.Sleep(1000);
                 }
             }
         }
