@@ -20,8 +20,10 @@ namespace Melvinor.Contacts
                 get {
                     var port = ht[path];
                     if (port == null) {
-                        ht[path] = GetPort(path);
-                        port = ht[path];
+                        var found = GetPort(path);
+                        if (found != 0)
+                            ht[path] = found;
+                        port = found;
                     }
                     return port == null ? 0 : (int)port;
                 }
