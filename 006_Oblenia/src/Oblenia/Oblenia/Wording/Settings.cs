@@ -79,7 +79,7 @@ namespace Oblenia.Wording
             validateCulture(ref confCulture);
 
             CommonWording.Culture = new CultureInfo(confCulture);
-            FormatProvider = new CultureInfo(GetNonNeutralCultureFromCulture(confCulture));
+            FormatProvider = new CultureInfo(confCulture == "zh-CHS" ? confCulture : GetNonNeutralCultureFromCulture(confCulture));
         }
         #endregion
 
