@@ -419,7 +419,7 @@ namespace Melvinor.Data.Format
             public string Subject
             {
                 get { return this["SUMMARY"].V; }
-                set { this["SUMMARY"] = value; }
+                set { this["SUMMARY"].V = value; }
             }
 
             public string Author
@@ -431,7 +431,7 @@ namespace Melvinor.Data.Format
             public string Location
             {
                 get { return this["LOCATION"].V; }
-                set { this["LOCATION"] = value; }
+                set { this["LOCATION"].V = value; }
             }
 
             public DateTime? Start
@@ -449,7 +449,7 @@ namespace Melvinor.Data.Format
             public string Description
             {
                 get { return this["DESCRIPTION"].V; }
-                set { this["DESCRIPTION"] = value; }
+                set { this["DESCRIPTION"].V = value; }
             }
 
 
@@ -681,7 +681,7 @@ namespace Melvinor.Data.Format
                     string v = this["NOTE"].V;
                     if (this["NOTE"].A["ENCODING"] == "BASE64")
                     {
-                        Encoding e = (A["CHARSET"] == "UTF-8" ? Encoding.UTF8 : Encoding.ASCII);
+                        Encoding e = (this["NOTE"].A["CHARSET"] == "UTF-8" ? Encoding.UTF8 : Encoding.ASCII);
                         v = e.GetString(Convert.FromBase64String(v));
                     }
 
@@ -736,6 +736,9 @@ namespace Melvinor.Data.Format
             public static vCardCollection FromVObject(vObject vo)
             {
                 vCardCollection l = new vCardCollection();
+
+                if (vo.N == "VCARD")
+                    l.Add(new vCard(vo));
 
                 foreach (var n in vo.GetExistingFields("VCARD"))
                 {
@@ -1007,6 +1010,13 @@ namespace Melvinor.Data.Format
                 if (string.IsNullOrEmpty(text)) return false;
                 if (DateTime.TryParse(text, out dt))
                     return true;
+
+                try
+                {
+                    dt = DateTime.ParseExact(text, "yyyyMMdd", CultureInfo.InvariantCulture);
+                    return true;
+                }
+                catch { }
 
                 try
                 {
