@@ -265,7 +265,7 @@ namespace Oblenia.GoogleContacts.Helpers
                 }
                 mainOrganization.Name = updatedMainOrganization.Name;
                 mainOrganization.Title = updatedMainOrganization.Title;
-                if (!contact.Organizations.Any(o => o.Primary))
+                if (!contact.Organizations.Contains(mainOrganization))
                 {
                     contact.Organizations.Add(mainOrganization);
                 }
@@ -294,6 +294,8 @@ namespace Oblenia.GoogleContacts.Helpers
             }
 
             // Names
+            if (contact.Name == null)
+                contact.Name = new Google.GData.Extensions.Name();
             contact.Name.GivenName = updatedContact.Name.GivenName;
             contact.Name.FamilyName = updatedContact.Name.FamilyName;
             contact.Title = null;
