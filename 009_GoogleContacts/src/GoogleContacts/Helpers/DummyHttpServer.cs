@@ -42,6 +42,8 @@ namespace Oblenia.GoogleContacts.Helpers
             {
                 while (true)
                 {
+                    try
+                    {
                     using (TcpClient client = _srv.AcceptTcpClient())
                     {
                         Stream stream = client.GetStream();
@@ -69,6 +71,19 @@ namespace Oblenia.GoogleContacts.Helpers
                         writer.Flush();
                         stream.Write(data, 0, data.Length);
                         stream.Flush();
+                    }
+                    }
+                    catch (IOException e)
+                    {
+                        _logger.WriteError(e.ToString());
+                    }
+                    catch (SocketException)
+                    {
+                        return;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        return;
                     }
                 }
             });
