@@ -135,7 +135,7 @@ namespace ZALRIRO.UI
             }
             finally
             {
-                if (flagAbort.WaitOne(0, false))
+                if (flagAbort.WaitOne(0, false) && progress != null)
                 {
                     progress.OnProgress(100.0f);
                     progress.OnMessage(Oblenia.Wording.CommonWording.UI_TEXT_CONNECTIONCANCELLED, MessageType.Warning);
