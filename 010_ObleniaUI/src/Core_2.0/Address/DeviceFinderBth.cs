@@ -28,6 +28,7 @@ namespace Oblenia.Middleware
         public static bool ForceIsMelvinorTrue = false;
 
         SecondThread sc = new SecondThread();
+        static DeviceFinderBth _bound;
 
         public DeviceFinderBth()
         {
@@ -171,8 +172,14 @@ namespace Oblenia.Middleware
                         Interop.WirelessCommunicationLibary.WclMgr.Instance.Stop();
                         Thread.Sleep(500);
                     }
-                    if (Interop.WirelessCommunicationLibary.WclMgr.Instance.FirstSearch)
+                    if (Interop.WirelessCommunicationLibary.WclMgr.Instance.FirstSearch || _bound != this)
                     {
+                        if (_bound != null)
+                        {
+                            Interop.WirelessCommunicationLibary.WclMgr.Instance.DeviceFound -= new WclMgr.BluetoothDeviceFoundHandler(_bound.bde_DeviceFound);
+                            Interop.WirelessCommunicationLibary.WclMgr.Instance.SearchFinished -= new WclMgr.BluetoothDeviceSearchFinishedHandler(_bound.bde_SearchFinished);
+                        }
+                        _bound = this;
                         Interop.WirelessCommunicationLibary.WclMgr.Instance.DeviceFound += new WclMgr.BluetoothDeviceFoundHandler(bde_DeviceFound);
                         Interop.WirelessCommunicationLibary.WclMgr.Instance.SearchFinished += new WclMgr.BluetoothDeviceSearchFinishedHandler(bde_SearchFinished);
                         Interop.WirelessCommunicationLibary.WclMgr.Instance.FirstSearch = false;
@@ -243,6 +250,7 @@ namespace Oblenia.Middleware
                 {
                     d.LastConnectionState = ConnSt.RequireParing;
                 }
+                lock (this) _cache.Add(d);
                 RiseDeviceFound(this, d);
             }
         }
