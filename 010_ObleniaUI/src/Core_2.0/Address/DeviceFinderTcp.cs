@@ -19,6 +19,7 @@ namespace Oblenia.Middleware
         private ManualResetEvent abort = new ManualResetEvent(false);
         public override void StartSearch()
         {
+            abort.Reset();
             ThreadUtils.InvokeAsync(Search);
         }
 
