@@ -50,7 +50,7 @@ namespace Melvinor.OBLENIA
             {
                 foreach (var key in Keys)
                 {
-                    ID sst = key & ID.ST;
+                    ID sst = key & ~ID._AC;
                     if (st == sst)
                         return true;
                 }
