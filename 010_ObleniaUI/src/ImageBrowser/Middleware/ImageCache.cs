@@ -52,14 +52,20 @@ namespace Oblenia.Middleware
               {
                 using (Stream tarStream = tar.SeparateStream(path))
                 {
-                  image = new Bitmap(tarStream);
+                  using (Bitmap loaded = new Bitmap(tarStream))
+                  {
+                    image = new Bitmap(loaded);
+                  }
                 }
               }
               else
               {
                 using (FileStream file = File.Open(Path.Combine(root, path), FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
-                  image = new Bitmap(file);
+                  using (Bitmap loaded = new Bitmap(file))
+                  {
+                    image = new Bitmap(loaded);
+                  }
                 }
               }
 
