@@ -118,6 +118,7 @@ namespace ZALRIRO.UI
             }
 
             // Attach to contact source dropdown
+            string selectedFolder = _cfg.Folder;
             _cbContactSource.DataSource = Melvinor.UI.Utils.LookUpItems<ContactsSourceInfo>.
                 FromRange(ccsList, cs => cs.Name);
 
@@ -126,6 +127,8 @@ namespace ZALRIRO.UI
             {
                 if (ccsList[i].Path == selectedProvider)
                 {
+                    if (i != _cbContactSource.SelectedIndex)
+                        _cfg.Folder = selectedFolder;
                     _cbContactSource.SelectedIndex = i;
                     return;
                 }
@@ -162,19 +165,22 @@ namespace ZALRIRO.UI
 
         private void OnProviderStatusRefreshed(object obj)
         {
+            ProviderInfo providerInfo = _providerInfo;
+            if (providerInfo == null)
+                return;
             bool shouldRefresh = true;
             lock (syncObject)
             {
-                if (_providerInfo.ProviderStatusChecker != null)
+                if (providerInfo.ProviderStatusChecker != null)
                 {
-                    if (_lastProviderStatus == _providerInfo.ProviderStatusChecker.State && _lastProviderStatus != null)
+                    if (_lastProviderStatus == providerInfo.ProviderStatusChecker.State && _lastProviderStatus != null)
                     {
                         shouldRefresh = false;
                     }
-                    _lastProviderStatus = _providerInfo.ProviderStatusChecker.State;
+                    _lastProviderStatus = providerInfo.ProviderStatusChecker.State;
                 }
             }
-            if (_providerInfo.ProviderStatusChecker == null || !shouldRefresh)
+            if (providerInfo.ProviderStatusChecker == null || !shouldRefresh)
             {
                 ThreadUtils.InvokeContextSync(new ThreadUtils.VoidDelegate(() =>
                 {
@@ -184,9 +190,9 @@ namespace ZALRIRO.UI
             }
             ThreadUtils.InvokeContextSync(new ThreadUtils.VoidDelegate(() =>
             {
-                ProviderState status = _providerInfo.ProviderStatusChecker.State;
+                ProviderState status = providerInfo.ProviderStatusChecker.State;
                 ChangeAuthenticationButtonsVisible(status);
-                string accountName = _providerInfo.ProviderStatusChecker.AccountName;
+                string accountName = providerInfo.ProviderStatusChecker.AccountName;
 
                 switch (status)
                 {
@@ -295,6 +301,10 @@ namespace ZALRIRO.UI
                         }
                     }
                 }
+            }
+            else
+            {
+                _cbSourceFolder.DataSource = null;
             }
 
             UpdateProviderStatus();
