@@ -72,7 +72,7 @@ namespace Oblenia.Middleware
                 d.SerialNumber = o1.ToString();
                 d.ProductName = o2.ToString();
                 d.FriendlyName = d.ProductName;
-                d.FirmwareVersion = o3.ToString();
+                d.FirmwareVersion = (o3 != null) ? o3.ToString() : null;
                 d.LastConnectionState = (0 == ci.State) ? ConnSt.Success : ConnSt.Emergency;
                 d.Url = Melvinor.Devices.LinkAddress.FromString(p).ToString();
                 return d;
