@@ -707,7 +707,7 @@ static SynchronisationAction MapAdvancedSyncStateToContactWithMetaDataAction(ID 
     private void _detailsPc_Layout(object sender, LayoutEventArgs e)
     {
         Control ctrl = e.AffectedControl;
-        if (ctrl != this._detailsPc && ctrl.Parent != this._detailsPc)
+        if (ctrl == null || (ctrl != this._detailsPc && ctrl.Parent != this._detailsPc))
         {
             return;
         }
