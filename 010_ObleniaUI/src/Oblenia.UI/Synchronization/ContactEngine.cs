@@ -1004,7 +1004,7 @@ namespace OBLENIA.Synchronization {
                         metaContacts.PCID);
                 }
 
-                if (cont.SynchAction == SynchronisationAction.SYNCH_DELETE_ACTION) {
+                if (cont.SynchAction == SynchronisationAction.SYNCH_DELETE_ACTION && cont.HandsetContact != null) {
                     contactHSAux = cont.HandsetContact;
                     contactHSAux.OperationType = Contact.ContactOperationType.CONTACT_DELETE;
                     contactHSAux.Result = Contact.OperationResult.CONTACT_HS_DELETED_EXTERNALLY;
