@@ -216,7 +216,11 @@ namespace ZALRIRO.UI
             public void ResetToDefault()
             {
                 Provider = DefaultProvider;
-                Folder = (new DummyPipedContactManager(Provider).GetFolders())[0].ManagerFolderID;
+                ContactsFolders pcs = new DummyPipedContactManager(Provider).GetFolders();
+                if (pcs.Count > 0)
+                {
+                    Folder = pcs[0].ManagerFolderID;
+                }
             }
 
 
