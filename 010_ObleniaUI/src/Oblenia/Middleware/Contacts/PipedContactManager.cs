@@ -57,7 +57,7 @@ namespace Oblenia.Middleware.Contacts
                 {
                     string[] ss = rxSplitLines.Split(reply);
 
-                    for (int i = 0; i < ss.Length; i += 2)
+                    for (int i = 0; i + 1 < ss.Length; i += 2)
                     {
                         folders.Add(new ContactsFolder(ss[i], ss[i + 1]));
                     }
@@ -152,6 +152,7 @@ namespace Oblenia.Middleware.Contacts
                     CommonWording.PCABMGR_READ_BUT_FAILED, MessageType.Error, UserHelpContext.NotSet);
                 progressNotification.OnFinish(FinishResult.FatalError, UserHelpContext.None);
             }
+            _cancel = false;
             return _lastResults;
         }
 
@@ -228,6 +229,10 @@ namespace Oblenia.Middleware.Contacts
             vCard vc = VersitHelper.MakeVCardFromContact(c, VersitHelper.VCardFormat.ExtendedContactFields, SpecialDateAttribute);
             vc["X-MUID"].V = c.ManagerContactID;
             string replyMod = pc.Invoke("mod-contact\r\n" + vc.ToString());
+            if (string.IsNullOrEmpty(replyMod) || replyMod.StartsWith("ERR"))
+            {
+                return null;
+            }
             vCard vcr = VersitHelper.vCardFromString(replyMod);
             Contact cr = VersitHelper.MakeContactFromVCard(vcr, VersitHelper.VCardFormat.ExtendedContactFields, SpecialDateAttribute);
             cr.InternalDBContactID = c.InternalDBContactID;
@@ -258,6 +263,7 @@ namespace Oblenia.Middleware.Contacts
                     UserHelpContext.None);
                 progressNotification.OnFinish(FinishResult.FatalError, UserHelpContext.None);
             }
+            _cancel = false;
             return _lastResults;
         }
 
