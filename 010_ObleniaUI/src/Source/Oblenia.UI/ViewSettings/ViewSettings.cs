@@ -120,7 +120,15 @@ namespace ZALRIRO.UI
 
             if (_container.Panel2.Controls.Count > 0)
             {
-                UnselectPage(_container.Panel2.Controls[0]);
+                foreach (Control c in _stack.Controls)
+                {
+                    ISettingsPage cur = c.Tag as ISettingsPage;
+                    if (cur != null && cur.Control == _container.Panel2.Controls[0])
+                    {
+                        UnselectPage(c);
+                        break;
+                    }
+                }
             }
 
             _container.Panel2.Controls.Clear();
