@@ -137,7 +137,7 @@ namespace ZALRIRO.UI
         GetFileContentType RecognizeFileType(Object tag)
         {
             var el = tag as XmlElement;
-            if(el.Name=="folder")
+            if(el == null || el.Name=="folder")
                 return GetFileContentType.Folder;
             return GetFileContentType.File;
         }
@@ -145,6 +145,8 @@ namespace ZALRIRO.UI
         private void _tree_DoubleClick(object sender, EventArgs e)
         {
             var nd = _tree.SelectedNode;
+            if (nd == null)
+                return;
             _path = nd.FullPath.Replace('\\', '/').Substring("<root>".Length);
             _path_fileType = RecognizeFileType(nd.Tag);
             HandsetAction(GetFileContent);
@@ -239,6 +241,8 @@ namespace ZALRIRO.UI
         private void _miDelete_Click(object sender, EventArgs e)
         {
             var nd = _tree.SelectedNode;
+            if (nd == null)
+                return;
             _path = nd.FullPath.Replace('\\', '/').Substring("<root>".Length);
             HandsetAction(DeleteFile);
         }
