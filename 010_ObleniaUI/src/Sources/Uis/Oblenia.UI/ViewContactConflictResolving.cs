@@ -78,7 +78,7 @@ namespace ZALRIRO.UI
         {
             var affectedControl = e.AffectedControl;
 
-            if (affectedControl == contactPC || affectedControl.Parent == contactPC)
+            if (affectedControl != null && (affectedControl == contactPC || affectedControl.Parent == contactPC))
             {
                 if ("PreferredSize".Equals(e.AffectedProperty))
                 {
