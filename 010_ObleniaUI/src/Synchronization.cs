@@ -77,6 +77,8 @@ namespace OBLENIA.Synchronization
         {
             try
             {
+                _progress = progress;
+                _finishResult = FinishResult.Failure;
                 if (null == managerPC)
                 {
                     _contactsForFiltering = new ContactWithMetaDataCollection();
@@ -118,6 +120,10 @@ namespace OBLENIA.Synchronization
             catch (Exception)
             {
                 _contactsForFiltering = null;
+                if (_finishResult == FinishResult.Success)
+                {
+                    _finishResult = FinishResult.Failure;
+                }
             }
             finally
             {
