@@ -180,9 +180,13 @@ namespace ZALRIRO.UI
         DialogResult = DialogResult.OK;
         Close();
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        _result = null;
 
+        DialogResult = DialogResult.Ignore;
+        RingtoneFilenameException = ex;
+        Close();
       }
     }
 
