@@ -10,7 +10,7 @@ namespace Melvinor.Contacts
     {
         public static T Best<T>(IEnumerable<T> entries, Func<T, IEnumerable<string>> numbers, string phone) where T : class
         {
-            int need = Math.Min(4, phone.Length);
+            int need = Math.Max(1, Math.Min(4, phone.Length));
             int best = need - 1;
             T match = null;
             foreach (T entry in entries) {
