@@ -474,6 +474,12 @@ namespace Melvinor.Devices
             DeviceCommandAT dc = _ping as DeviceCommandAT;
             if (dc == null || _disposed || !Monitor.TryEnter(_sync))
                 return;
+            if (_obexMode)
+            {
+                // the link is not idle while an OBEX session may be in use
+                Monitor.Exit(_sync);
+                return;
+            }
             DeviceCommandAT fresh = new DeviceCommandAT(dc.Command);
             try
             {
