@@ -45,6 +45,7 @@ namespace Melvinor.Protocols.Obex
         public class Packet
         {
             public byte Code;
+            public byte[] Prefix;
             public readonly List<KeyValuePair<byte, byte[]>> Headers = new List<KeyValuePair<byte, byte[]>>();
 
             public byte[] Get(byte id)
@@ -94,6 +95,8 @@ namespace Melvinor.Protocols.Obex
             Packet r = Request(p, new byte[] { 0x10, 0x00, (byte)(_maxPacket >> 8), (byte)_maxPacket });
             Check(r);
             _connectionId = r.Get(HdConnectionId);
+            if (r.Prefix != null && r.Prefix.Length >= 4)
+                _maxPacket = Math.Min(_maxPacket, (r.Prefix[2] << 8) | r.Prefix[3]);
         }
 
         public void Disconnect()
@@ -184,6 +187,7 @@ namespace Melvinor.Protocols.Obex
                     if (data != null)
                         p.Add(HdLength, Int(data.Length));
                 }
+                chunk = _maxPacket - Encode(p, null).Length - 3;
                 bool last = data == null || data.Length - done <= chunk;
                 if (data != null)
                 {
@@ -290,6 +294,11 @@ namespace Melvinor.Protocols.Obex
             byte[] rest = ReadExactly(s, len - 3);
             Packet p = new Packet();
             p.Code = head[0];
+            if (skip > 0 && rest.Length >= skip)
+            {
+                p.Prefix = new byte[skip];
+                Array.Copy(rest, 0, p.Prefix, 0, skip);
+            }
             int i = skip;
             while (i < rest.Length)
             {
