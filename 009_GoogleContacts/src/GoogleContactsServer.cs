@@ -171,6 +171,8 @@ namespace Oblenia.GoogleContacts
                 string contactId = contact.Id;
 
                 var updatedContact = _googleContactsService.Update(contact, card.Picture);
+                if (updatedContact == null)
+                    return FooDispatcher.FormatError("Contact not found");
                 var updatedAt = updatedContact.Updated;
                 ThreadUtils.BusyWait(
                     () =>

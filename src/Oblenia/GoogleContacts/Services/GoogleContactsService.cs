@@ -100,9 +100,15 @@ namespace Oblenia.GoogleContacts.Services
                 LoadAll();
                 stored = _entities.Find(c => c.Id == contact.Id);
             }
+            if (stored == null) {
+                Log.WriteInfo("not found {0}", contact.Id);
+                return null;
+            }
             ContactHelper.UpdateFrom(stored, contact);
             Contact updated = _request.Update(stored);
-            _request.SetPhoto(updated, new MemoryStream(photo ?? new byte[0]));
+            if (photo != null && photo.Length > 0) {
+                _request.SetPhoto(updated, new MemoryStream(photo));
+            }
             return updated;
         }
 
