@@ -135,6 +135,8 @@ namespace QuickSync.Tests
             var latin = VersitHelper.vCardFromString("BEGIN:VCARD\r\nVERSION:2.1\r\nN;CHARSET=ISO-8859-1;ENCODING=QUOTED-PRINTABLE:M=FCller;J=F6rg\r\nEND:VCARD\r\n");
             Assert.Equal("Müller", latin.Surname);
             Assert.Equal("Jörg", latin.FirstName);
+            var compact = VersitHelper.vCardFromString("BEGIN:VCARD\r\nVERSION:2.1\r\nN:Berger;Anna\r\nBDAY:19800131\r\nEND:VCARD\r\n");
+            Assert.Equal(new DateTime(1980, 1, 31), compact.SpecialDate);
         }
     }
 }

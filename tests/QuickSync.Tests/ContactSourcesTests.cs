@@ -148,7 +148,8 @@ namespace QuickSync.Tests
                     Assert.Contains("My Contacts", folders);
                     Assert.Equal("OK", client.Invoke("set-folder n=" + folders[0]));
 
-                    var added = Utils2.vCardFromString(client.Invoke("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Roe;Jane\r\nTEL;CELL;N=1:+49 172 5551234\r\nEND:VCARD\r\n"));
+                    var photo = new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 };
+                    var added = Utils2.vCardFromString(client.Invoke("add-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nN:Roe;Jane\r\nTEL;CELL;N=1:+49 172 5551234\r\nPHOTO;ENCODING=BASE64;TYPE=JPEG:" + Convert.ToBase64String(photo) + "\r\nEND:VCARD\r\n"));
                     Assert.Equal("+49 172 5551234", added.PhoneNumberCell1);
                     Assert.Equal("1", client.Invoke("get-count"));
 
@@ -156,6 +157,11 @@ namespace QuickSync.Tests
                     Assert.Equal("Jane", found.FirstName);
                     Assert.Equal("Roe", found.Surname);
                     Assert.StartsWith("ERROR", client.Invoke("find-by-phone phone=0899999"));
+
+                    // a card from the handset carries no photo: the one stored stays
+                    var modified = Utils2.vCardFromString(client.Invoke("mod-contact\r\nBEGIN:VCARD\r\nVERSION:2.1\r\nX-MUID:" + added.MUID + "\r\nN:Roe;Janet\r\nTEL;CELL;N=1:+49 172 5551234\r\nEND:VCARD\r\n"));
+                    Assert.Equal("Janet", modified.FirstName);
+                    Assert.Equal(photo, modified.Picture);
                 }
             } finally {
                 bootstrapper.Dispose();

@@ -83,6 +83,14 @@ namespace QuickSync.Tests
                 Assert.Equal(new Size(240, 320), panel.GetResultAsImage().Size);
                 panel.SelectPictureResolution(new Size(128, 96), new Size(240, 320), Melvinor.UI.PictureEditorPanel.Target.ClipPicture);
                 Assert.Equal(new Size(128, 96), panel.GetResultAsImage().Size);
+
+                // a resolution chosen from the menu leaves the target to the user: each click on it toggles it
+                panel.SelectPictureResolution(new Size(128, 96), new Size(240, 320));
+                var strip = Ui.Find<System.Windows.Forms.ToolStrip>(panel, "_toolHandset");
+                strip.Items["_tsbTgScreen"].PerformClick();
+                Assert.Equal(new Size(240, 320), panel.GetResultAsImage().Size);
+                strip.Items["_tsbTgClip"].PerformClick();
+                Assert.Equal(new Size(128, 96), panel.GetResultAsImage().Size);
             }
         }
 
