@@ -313,6 +313,7 @@ namespace Oblenia.Middleware.Contacts {
             } catch (Exception ex) {
                 HandleException(progressNotification, ex);
             }
+            _cancel = false;
             return _lastResults;
         }
 
@@ -346,6 +347,7 @@ namespace Oblenia.Middleware.Contacts {
             } catch (Exception ex) {
                 HandleException(progressNotification, ex);
             }
+            _cancel = false;
             return _lastResults;
 
         }
