@@ -11,7 +11,7 @@ namespace Melvinor.Contacts
         public static ContactsServerException MissingPayload = new ContactsServerException("Payload needed!");
     }
 
-    public abstract class ContactsServer : FooDispatcher
+    public abstract class ContactsServer : CommandDispatcher
     {   // bare sources service only former .COM API
         public abstract string GetId(NameValueCollection args);
         public abstract string GetName(NameValueCollection args);

@@ -67,7 +67,7 @@ namespace Melvinor.Contacts
 
 		public override string GetProviderInfo(NameValueCollection args)
 		{
-			return FooDispatcher.FormatError("Not implemented.");
+			return CommandDispatcher.FormatError("Not implemented.");
 		}
 
 		public override string GetStatus(NameValueCollection args)
@@ -156,19 +156,19 @@ namespace Melvinor.Contacts
 			string phone = args["phone"];
 			if (string.IsNullOrEmpty(phone))
 			{
-				return FooDispatcher.FormatError("'phone' arg is missing");
+				return CommandDispatcher.FormatError("'phone' arg is missing");
 			}
 
 			if(null == _iop)
 			{
-				return FooDispatcher.FormatError("_iop is missing");
+				return CommandDispatcher.FormatError("_iop is missing");
 			}
 
 			_iop.SetFolderById(folderId);
 			Outlook.ContactItem ci = _iop.FindContactByPhone(phone);
 			if(null == ci)
 			{
-				return FooDispatcher.FormatError("Contact not found!");
+				return CommandDispatcher.FormatError("Contact not found!");
 			}
 			return FormatVCardWithPicture(ci);
 		}
@@ -213,7 +213,7 @@ namespace Melvinor.Contacts
 					folderId = nid;
 					if (!_otl.SetFolder(nid))
 					{
-						return FooDispatcher.FormatError("folder not set");
+						return CommandDispatcher.FormatError("folder not set");
 					}
 					return "OK";
 				}
@@ -232,7 +232,7 @@ namespace Melvinor.Contacts
 					folderId = nid;
 					if (!_otl.SetFolder(nid))
 					{
-						return FooDispatcher.FormatError("folder not set");
+						return CommandDispatcher.FormatError("folder not set");
 					}
 					return "OK";
 				}

@@ -56,7 +56,7 @@ namespace Melvinor.Contacts
 
 		public override string GetProviderInfo(NameValueCollection args)
 		{
-			return FooDispatcher.FormatError("Not implemented.");
+			return CommandDispatcher.FormatError("Not implemented.");
 		}
 
 		public override string GetStatus(NameValueCollection args)
@@ -124,7 +124,7 @@ namespace Melvinor.Contacts
 		private static Melvinor.Diagnostics.Logger log = new Melvinor.Diagnostics.Logger("WAB");
 		public override string FindByPhone(NameValueCollection args)
 		{
-			return FooDispatcher.FormatError("Not supported!");
+			return CommandDispatcher.FormatError("Not supported!");
 		}
 
 		public override string AddContact(NameValueCollection args)
@@ -200,21 +200,21 @@ namespace Melvinor.Contacts
 			string phone = args["phone"];
 			if (string.IsNullOrEmpty(phone))
 			{
-				return FooDispatcher.FormatError("'phone' arg is missing");
+				return CommandDispatcher.FormatError("'phone' arg is missing");
 			}
 
 			try
 			{
-				string rc = _iop.IsValid ? _iop.FindContactByPhone(phone): FooDispatcher.FormatError("Invalid provider!");
+				string rc = _iop.IsValid ? _iop.FindContactByPhone(phone): CommandDispatcher.FormatError("Invalid provider!");
 				if (string.IsNullOrEmpty(rc))
 				{
-					return FooDispatcher.FormatError("Contact not found!");
+					return CommandDispatcher.FormatError("Contact not found!");
 				}
 				return rc;
 			}
 			catch (Exception e)
 			{
-				return FooDispatcher.FormatError(e.Message);
+				return CommandDispatcher.FormatError(e.Message);
 			}
 		}
 

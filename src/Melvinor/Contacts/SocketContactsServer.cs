@@ -83,7 +83,7 @@ namespace Melvinor.Contacts
         }
 
         // serve port
-        class PortProvider : FooDispatcher
+        class PortProvider : CommandDispatcher
         {
             private string _port;
 

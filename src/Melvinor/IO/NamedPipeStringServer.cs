@@ -12,17 +12,17 @@ namespace Melvinor.IO
     {
         private Thread _thServer;
         private static Regex rxSplitLines = new Regex(@"\r\n", RegexOptions.Compiled | RegexOptions.Multiline);
-        private FooDispatcher _dispatcher;
+        private CommandDispatcher _dispatcher;
 
         public NamedPipeStringServer() { }
         
-        public FooDispatcher Dispatcher
+        public CommandDispatcher Dispatcher
         {
             get { return _dispatcher; }
             set { _dispatcher = value; }
         }
 
-        public NamedPipeStringServer(FooDispatcher dispatcher)
+        public NamedPipeStringServer(CommandDispatcher dispatcher)
         {
             _dispatcher = dispatcher;
         }

@@ -172,7 +172,7 @@ namespace Oblenia.GoogleContacts
 
                 var updatedContact = _googleContactsService.Update(contact, card.Picture);
                 if (updatedContact == null)
-                    return FooDispatcher.FormatError("Contact not found");
+                    return CommandDispatcher.FormatError("Contact not found");
                 var updatedAt = updatedContact.Updated;
                 ThreadUtils.BusyWait(
                     () =>
@@ -191,13 +191,13 @@ namespace Oblenia.GoogleContacts
                 }
 
                 _log.WriteError("Contact after modification is null");
-                return FooDispatcher.FormatError("Contact is null");
+                return CommandDispatcher.FormatError("Contact is null");
             }, true);
         }
 
         public override string DelContact(NameValueCollection args)
         {
-            return FooDispatcher.FormatError("Not implemented.");
+            return CommandDispatcher.FormatError("Not implemented.");
         }
 
         public override string GetFolders(NameValueCollection args)
@@ -274,7 +274,7 @@ namespace Oblenia.GoogleContacts
             
             if (!result)
             {
-                return FooDispatcher.FormatError("folder not set");
+                return CommandDispatcher.FormatError("folder not set");
             }
 
             return "OK";
@@ -285,7 +285,7 @@ namespace Oblenia.GoogleContacts
             string phoneOrig = (args["phone"] ?? string.Empty).TrimStart('0', '+');
             if (string.IsNullOrEmpty(phoneOrig))
             {
-                return FooDispatcher.FormatError("'phone' arg is missing");
+                return CommandDispatcher.FormatError("'phone' arg is missing");
             }
 
             string phoneCropped = phoneOrig.Substring(Math.Max(phoneOrig.Length - 4, 0));
@@ -293,7 +293,7 @@ namespace Oblenia.GoogleContacts
 
             if (contactsFound.Count == 0)
             {
-                return FooDispatcher.FormatError("Contact not found!");
+                return CommandDispatcher.FormatError("Contact not found!");
             }
 
             int bestFitCountryCodeScore = -1;

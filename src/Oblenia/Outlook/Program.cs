@@ -80,7 +80,7 @@ namespace Oblenia.Outlook
 
         #region control pipe
 
-        private class Control : FooDispatcher
+        private class Control : CommandDispatcher
         {
             public Control()
                 : base(CONTROL_PIPE)

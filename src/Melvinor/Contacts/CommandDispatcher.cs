@@ -5,7 +5,7 @@ using Melvinor.Diagnostics;
 
 namespace Melvinor.Contacts
 {
-    public class FooDispatcher
+    public class CommandDispatcher
     {
         protected class DispatchMap : Dictionary<string, DispatchHandle> { }
         protected delegate string DispatchHandle(NameValueCollection args);
@@ -15,7 +15,7 @@ namespace Melvinor.Contacts
 
         public string Name => _name;
 
-        public FooDispatcher(string name)
+        public CommandDispatcher(string name)
         {
             _name = name;
             _dispatch.Add("?", GetHelp);
@@ -66,6 +66,6 @@ namespace Melvinor.Contacts
             return "cmd=" + cmd;
         }
 
-        private static readonly Logger _log = new Logger("FooDispatcher");
+        private static readonly Logger _log = new Logger("CommandDispatcher");
     }
 }
