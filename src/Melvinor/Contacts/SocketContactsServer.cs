@@ -24,7 +24,7 @@ namespace Melvinor.Contacts
 
         public void Run(bool waitUntilReady)
         {
-            _thServer = new Thread(fooServer);
+            _thServer = new Thread(ServeClients);
             _thServer.SetApartmentState(ApartmentState.STA);
             _thServer.IsBackground = true;
             _thServer.Name = "SocketcontactsServer:"+_contactsServer.Name;
@@ -33,7 +33,7 @@ namespace Melvinor.Contacts
                 _flagReady.WaitOne();
         }
 
-        private void fooServer()
+        private void ServeClients()
         {
             var hostAddress = Dns.GetHostEntry("localhost").AddressList[0];
             TcpListener listener = new TcpListener(new IPEndPoint(hostAddress, 0));

@@ -29,7 +29,7 @@ namespace Melvinor.IO
 
         public void Run()
         {
-            _thServer = new Thread(fooServer);
+            _thServer = new Thread(ServeClients);
             _thServer.SetApartmentState(ApartmentState.STA);
             _thServer.IsBackground = true;
             _thServer.Name = "NamedPipeStringServer";
@@ -41,7 +41,7 @@ namespace Melvinor.IO
             return String.Format("{0}: '{1}'", ContactsSourceServer.Result.S_ERR, error);
         }
 
-        private void fooServer()
+        private void ServeClients()
         {
             // restart anytime the resources are available:
             while (true)
