@@ -234,10 +234,10 @@ namespace Melvinor.AudioProcessing.DSP
     public class FadeFilter
     {
         public const int NO_FADE = -1;
-        public delegate double FadeFoo(FadeFilter that, double sample, int ti);
-        protected FadeFoo Process;
+        public delegate double FadeFunction(FadeFilter that, double sample, int ti);
+        protected FadeFunction Process;
 
-        public FadeFilter(FadeFoo fade, int fin, int fout, int length)
+        public FadeFilter(FadeFunction fade, int fin, int fout, int length)
         {
             this._finEnd = fin;
             this._foutBegin = fout;

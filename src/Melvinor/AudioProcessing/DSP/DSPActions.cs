@@ -125,16 +125,16 @@ namespace Melvinor.AudioProcessing.DSP
             /// <param name="sample"></param>
             /// <param name="ti"></param>
             /// <returns></returns>
-            public delegate Int16 FadeFoo(Fade that, Int16 sample, int ti);
+            public delegate Int16 FadeFunction(Fade that, Int16 sample, int ti);
 
             public const int NO_FADE = -1;
-            protected FadeFoo Process;
+            protected FadeFunction Process;
             private int _finEnd;
             private int _foutBegin;
             private double _finEnd_d;
             private double _foutBegin_d;
 
-            public Fade(FadeFoo fade, int fin, int fout)
+            public Fade(FadeFunction fade, int fin, int fout)
             {
                 _finEnd = fin;
                 _foutBegin = fout;
