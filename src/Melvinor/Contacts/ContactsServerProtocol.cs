@@ -8,7 +8,7 @@ namespace Melvinor.Contacts
             public const string MUID = "X-MUID";
         }
 
-        public static class Foo
+        public static class Commands
         {
             // Generic provider
             public const string GetId = "get-id";
