@@ -189,11 +189,11 @@ namespace Interop
 
             private class OneThread
             {
-                public delegate void Foo();
+                public delegate void Job();
 
                 public AutoResetEvent fgDone = new AutoResetEvent(false);
                 public AutoResetEvent fgJob = new AutoResetEvent(false);
-                Foo job;
+                Job job;
                 Thread th;
                 Exception ex;
 
@@ -222,7 +222,7 @@ namespace Interop
                         fgDone.Set();
                     }
                 }
-                public void Execute(Foo f)
+                public void Execute(Job f)
                 {
                     lock (th)
                     {
