@@ -21,8 +21,7 @@ namespace Melvinor.AudioProcessing.DSP
         }
         public static short Clamp(double v, short min, short max)
         {
-            short t = (short)Math.Min(Math.Max(v, min), max);
-            return Math.Min(Math.Max(t, min), max);
+            return (short)Math.Min(Math.Max(v, min), max);
         }
         public static double Spline(double v)
         {

@@ -174,7 +174,7 @@ namespace Melvinor.Protocols.Obex
         /// <summary>Puts an object in packets; null data deletes it. Application parameters of the answer go to appParamsOut.</summary>
         public void Put(string name, byte[] data, ProgressHandler progress, object param, List<byte[]> appParamsOut)
         {
-            int chunk = _maxPacket - 64;
+            int chunk;
             int done = 0;
             bool first = true;
             while (true)
