@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text;
 using Xunit;
 using static Melvinor.Data.Format.Versit;
@@ -36,6 +37,10 @@ namespace QuickSync.Tests
             Assert.Equal(card.PhoneNumberWork, again.PhoneNumberWork);
             Assert.Equal(card.PhoneNumberCell, again.PhoneNumberCell);
             Assert.Equal(card.Note, again.Note);
+
+            // an export of several cards gives every card
+            var cards = vCardCollection.FromBytes(Encoding.UTF8.GetBytes(text + "BEGIN:VCARD\r\nVERSION:2.1\r\nN:Roe;Jane\r\nEND:VCARD\r\n"));
+            Assert.Equal(new[] { "Müller", "Roe" }, cards.Select(c => c.Surname));
         }
     }
 }

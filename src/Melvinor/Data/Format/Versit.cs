@@ -1140,6 +1140,8 @@ namespace Melvinor.Data.Format
                                 if (resultBlock == null) resultBlock = co;
                                 if (co.P != null)
                                     co.P.E.Add(co);
+                                else if (co != resultBlock)
+                                    resultBlock.E.Add(co); // a later top-level block (the next card of an export) is kept under the first
                                 currentBlock = co;
                                 break;
                             case "END":
