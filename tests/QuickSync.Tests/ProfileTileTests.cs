@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using ZALRIRO.UI;
@@ -24,6 +26,14 @@ namespace QuickSync.Tests
                 Ui.PumpUntil(() => tile.IsMouseOver);
                 tile.RiseItemSelected();
                 Assert.Equal(1, chosen);
+
+                // a click straight on the tile (on no child) is one click: at the press, not again at the release
+                int clicks = 0;
+                tile.Click += delegate { clicks++; };
+                foreach (int msg in new[] { 0x0201, 0x0202 })
+                    typeof(TileItem).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(tile, new object[] { Message.Create(tile.Handle, msg, (IntPtr)1, (IntPtr)((55 << 16) | 60)) });
+                Assert.Equal(1, clicks);
 
                 // another window in front (a dialog over the profiles): the tile is not the user's
                 using (var dialog = new Form())

@@ -91,6 +91,7 @@ namespace ZALRIRO.UI
     public TileItem()
     {
       InitializeComponent();
+      SetStyle(ControlStyles.StandardClick, false); // Click is raised at the press (WndProc), not again at the release
     }
 
     protected override void OnLoad(EventArgs e)
