@@ -2,6 +2,7 @@
 // the OAuth 2 calls the program makes. Sign-in always succeeds for the account typed in on the sign-in page (a small
 // dialog standing in for Google's web page); the tokens only carry that account to the contacts stand-in.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -16,6 +17,16 @@ namespace Google.GData.Client
         public string AccessCode { get; set; }
         public string AccessToken { get; set; }
         public string RefreshToken { get; set; }
+    }
+
+    public class AtomFeed
+    {
+        public List<AtomPerson> Authors { get; } = new List<AtomPerson>();
+    }
+
+    public class AtomPerson
+    {
+        public string Email { get; set; }
     }
 
     public class RequestSettings

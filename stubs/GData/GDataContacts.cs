@@ -184,12 +184,17 @@ namespace Google.Contacts
 
     public class Feed<T>
     {
-        internal Feed(List<T> entries)
+        internal Feed(List<T> entries, string account)
         {
             Entries = entries;
+            AtomFeed = new AtomFeed();
+            AtomFeed.Authors.Add(new AtomPerson { Email = account });
         }
 
         public IEnumerable<T> Entries { get; private set; }
+
+        /// <summary>The feed's header; its author is the account the feed belongs to.</summary>
+        public AtomFeed AtomFeed { get; private set; }
     }
 
     /// <summary>
@@ -225,12 +230,12 @@ namespace Google.Contacts
 
         public Feed<Contact> GetContacts()
         {
-            return new Feed<Contact>(Load().Contacts);
+            return new Feed<Contact>(Load().Contacts, _account);
         }
 
         public Feed<Group> GetGroups()
         {
-            return new Feed<Group>(Load().Groups);
+            return new Feed<Group>(Load().Groups, _account);
         }
 
         public Contact Insert(string feedUri, Contact contact)

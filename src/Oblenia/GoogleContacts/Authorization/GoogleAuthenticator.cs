@@ -1,3 +1,4 @@
+using Google.Contacts;
 using Google.GData.Client;
 using Melvinor.Contacts;
 using Melvinor.Runtime;
@@ -27,7 +28,7 @@ namespace Oblenia.GoogleContacts.Authorization
             }
             AuthenticatedRequestHandler.Authorize(accessCode);
             Settings settings = _settingsProvider.Load();
-            settings.AccountName = accessCode;
+            settings.AccountName = AuthenticatedRequestHandler.Use(request => new ContactsRequest(request).GetGroups().AtomFeed.Authors[0].Email);
             _settingsProvider.Save(settings);
             _statusChecker.RefreshStatus();
         }
